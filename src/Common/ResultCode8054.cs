@@ -1,0 +1,9 @@
+namespace ObteLix.O2O.Common
+{
+    /// <summary>
+    /// Empty result shape. Serializing it yields an empty JSON object.
+    /// </summary>
+    public class ResultCode8054
+    {
+    }
+}

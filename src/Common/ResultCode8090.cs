@@ -1,0 +1,6 @@
+namespace ObteLix.O2O.Common
+{
+    public class ResultCode8090
+    {
+    }
+}

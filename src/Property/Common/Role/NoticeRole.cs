@@ -1,0 +1,12 @@
+using ObteLix.O2O.Common.Base;
+using ObteLix.O2O.Common.Role;
+
+namespace ObteLix.O2O.Property.Common.Role
+{
+    /// <summary>
+    /// Has no members.
+    /// </summary>
+    class NoticeRole
+    {
+    }
+}
