@@ -1,5 +1,4 @@
 using System;
-using ObteLix.O2O.Common.Data;
 
 namespace ObteLix.O2O.Common
 {

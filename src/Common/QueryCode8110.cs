@@ -1,4 +1,3 @@
-using ObteLix.O2O.Common.Data;
 namespace ObteLix.O2O.Common
 {
     /// <summary>

@@ -4,7 +4,6 @@ using System.Text;
 using System.Data;
 using System.Data.SqlTypes;
 using COSystemLib.Base;
-using COSystemLib.BasicData.Extension;
 using ObteLix.O2O.Customer.Common.Query;
 using ObteLix.O2O.Customer.Entity;
 using COSystemLib;
@@ -13,6 +12,7 @@ using ObteLix.O2O.Common;
 
 namespace ObteLix.O2O.Customer.Dao
 {
+    using System = global::System;
     /// <summary>
     /// OwnerDao
     /// </summary>

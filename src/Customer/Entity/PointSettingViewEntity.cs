@@ -8,6 +8,11 @@ namespace ObteLix.O2O.Customer.Entity
     /// </summary>
     public class PointSettingViewEntity : NSEntityBase
     {
+        /// <summary>
+        /// 设置人ID
+        /// </summary>
+        public long CreateUserID { get; set; }
+
         private string _RegisterPoint;
         /// <summary>
         /// 注册

@@ -57,6 +57,16 @@ namespace ObteLix.O2O.Express.Entity
         /// </summary>
         private string createTime;
 
+        /// <summary>
+        /// ID
+        /// </summary>
+        public long ID { get; set; }
+
+        /// <summary>
+        /// 创建人ID
+        /// </summary>
+        public long CreateUserID { get; set; }
+
         public long CompanyID
         {
             get { return companyID; }

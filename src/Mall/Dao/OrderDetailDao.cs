@@ -6,6 +6,7 @@ using COSystemLib.Base;
 using ObteLix.O2O.Mall.Entity;
 namespace ObteLix.O2O.Mall.Dao
 {
+    using System = global::System;
     /// <summary>
     /// 订单详情信息- 更新相关
     /// </summary>

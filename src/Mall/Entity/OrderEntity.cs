@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using COSystemLib.Base;
 using ObteLix.O2O.Mall.Common.Enum;
-using COSystemLib.Common;
 namespace ObteLix.O2O.Mall.Entity
 {
     /// <summary>

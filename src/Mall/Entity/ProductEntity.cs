@@ -1,7 +1,6 @@
 using System;
 using COSystemLib;
 using COSystemLib.Base;
-using COSystemLib.Util;
 using COSystemLib.Ado;
 
 namespace ObteLix.O2O.Mall.Entity

@@ -1,7 +1,6 @@
 using System;
 using ObteLix.O2O.Mall.Common.Enum;
 using COSystemLib.Base;
-using COSystemLib.Util;
 
 namespace ObteLix.O2O.Mall.Entity
 {

@@ -4,7 +4,6 @@ using ObteLix.O2O.Mall.Common.Query;
 using ObteLix.O2O.Mall.Dao;
 using ObteLix.O2O.Mall.Entity;
 using System;
-using COSystemLib.Util;
 
 namespace ObteLix.O2O.Mall.Service
 {

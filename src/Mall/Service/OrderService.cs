@@ -2,16 +2,12 @@ using System;
 using COSystemLib.Base;
 using COSystemLib.Ado;
 using System.Data.OleDb;
-using ObteLix.O2O.Common.Base;
 using ObteLix.O2O.Mall.Entity;
-using ObteLix.O2O.WeiXin.Helper.Common;
-using ObteLix.O2O.Mall.Common.Helper;
 using ObteLix.O2O.Mall.Dao;
 using ObteLix.O2O.System.Entity;
 using ObteLix.O2O.System.Service;
 using ObteLix.O2O.Mall.Common.Query;
 using ObteLix.O2O.Mall.Common.Enum;
-using ObteLix.O2O.WeiXin.Helper;
 
 namespace ObteLix.O2O.Mall.Service
 {

@@ -2,7 +2,6 @@ using System.Configuration;
 using COSystemLib.Base;
 using COSystemLib.Ado;
 using System.Data.OleDb;
-using ObteLix.O2O.Common.Base;
 using ObteLix.O2O.Mall.Entity;
 using ObteLix.O2O.Mall.Dao;
 using ObteLix.O2O.Mall.Common.Query;

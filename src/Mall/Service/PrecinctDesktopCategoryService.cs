@@ -1,9 +1,7 @@
 using COSystemLib.Base;
 using COSystemLib.Ado;
 using System.Data.OleDb;
-using ObteLix.O2O.Common.Base;
 using ObteLix.O2O.Mall.Entity;
-using ObteLix.O2O.Mall.Common.Helper;
 using ObteLix.O2O.Mall.Dao;
 using ObteLix.O2O.Mall.Common.Query;
 using ObteLix.O2O.Mall.Common.Enum;

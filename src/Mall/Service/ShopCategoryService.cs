@@ -3,12 +3,10 @@ using System.Collections.Generic;
 using COSystemLib.Base;
 using COSystemLib.Ado;
 using System.Data.OleDb;
-using ObteLix.O2O.Common.Base;
 using ObteLix.O2O.Mall.Entity;
 using ObteLix.O2O.Mall.Dao;
 using ObteLix.O2O.Mall.Common.Query;
 using ObteLix.O2O.Mall.Common.Enum;
-using ObteLix.O2O.Mall.Common.Helper;
 
 namespace ObteLix.O2O.Mall.Service
 {

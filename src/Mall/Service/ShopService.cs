@@ -2,9 +2,7 @@ using System;
 using COSystemLib.Base;
 using COSystemLib.Ado;
 using System.Data.OleDb;
-using ObteLix.O2O.Common.Base;
 using ObteLix.O2O.Mall.Entity;
-using ObteLix.O2O.Mall.Common.Helper;
 using ObteLix.O2O.Mall.Dao;
 using ObteLix.O2O.Mall.Common.Query;
 using ObteLix.O2O.Mall.Common.Enum;
@@ -30,7 +28,7 @@ namespace ObteLix.O2O.Mall.Service
 
             if (model != null)
             {
-                model.PayConfig = new PayConfigService().Query(new PayConfigQuery() { ShopID = id, PayType = (int)PayType.Alipay });
+                model.PayConfig = new PayConfigService().Query(new PayConfigQuery() { ShopID = id, PayType = (int)PayType.支付宝 });
 
                 model.WxPayConfig = new PayConfigService().Query(new PayConfigQuery() { ShopID = id, PayType = (int)PayType.WeiXin });
             }
@@ -74,7 +72,7 @@ namespace ObteLix.O2O.Mall.Service
                 //目前暂定：一种支付方式只能有一种支付配置
                 //支付宝
                 PayConfigEntity payConfig = entity.PayConfig;
-                payConfig.PayType = (int)PayType.Alipay;
+                payConfig.PayType = (int)PayType.支付宝;
 
                 // All five Alipay fields must be filled in to save; if any one is empty the stored
                 // Alipay configuration is deleted.

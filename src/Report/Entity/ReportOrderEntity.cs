@@ -1,5 +1,4 @@
 using System;
-using ObteLix.O2O.Common.Entity;
 using COSystemLib;
 using COSystemLib.Base;
 

@@ -2,7 +2,6 @@ using System.Data.OleDb;
 using ObteLix.O2O.Common.Query;
 using ObteLix.O2O.Common.Role;
 using ObteLix.O2O.Common.Enum;
-using ObteLix.O2O.Common.Base;
 
 namespace ObteLix.O2O.Property.Common.Query
 {

@@ -1,4 +1,3 @@
-using ObteLix.O2O.Common.Base;
 using ObteLix.O2O.Common.Role;
 
 namespace ObteLix.O2O.Property.Common.Role
