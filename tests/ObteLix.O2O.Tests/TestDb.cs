@@ -1,0 +1,62 @@
+using System;
+using System.Data;
+using COSystemLib;
+using MySqlConnector;
+
+namespace ObteLix.O2O.Tests
+{
+    /// <summary>
+    /// Direct access to the test database, for making the rows a test needs and reading back what
+    /// the library wrote. Values go in as parameters: Scalar("… @p0 …", value0, …).
+    /// </summary>
+    public static class TestDb
+    {
+        private static int counter;
+
+        /// <summary>
+        /// A name no other test run has used.
+        /// </summary>
+        public static string Unique(string prefix)
+        {
+            return prefix + DateTime.Now.ToString("HHmmssfff") + System.Threading.Interlocked.Increment(ref counter);
+        }
+
+        public static object Scalar(string sql, params object[] values)
+        {
+            using (var conn = new MySqlConnection(DataSource.ConnectionString))
+            {
+                conn.Open();
+                return Command(conn, sql, values).ExecuteScalar();
+            }
+        }
+
+        public static long Insert(string sql, params object[] values)
+        {
+            return Convert.ToInt64(Scalar(sql + "; SELECT LAST_INSERT_ID()", values));
+        }
+
+        public static DataTable Table(string sql, params object[] values)
+        {
+            using (var conn = new MySqlConnection(DataSource.ConnectionString))
+            {
+                conn.Open();
+                var table = new DataTable();
+                using (var reader = Command(conn, sql, values).ExecuteReader())
+                {
+                    table.Load(reader);
+                }
+                return table;
+            }
+        }
+
+        private static MySqlCommand Command(MySqlConnection conn, string sql, object[] values)
+        {
+            var cmd = new MySqlCommand(sql, conn);
+            for (int i = 0; i < values.Length; i++)
+            {
+                cmd.Parameters.AddWithValue("@p" + i, values[i] ?? DBNull.Value);
+            }
+            return cmd;
+        }
+    }
+}
