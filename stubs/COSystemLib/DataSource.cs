@@ -43,12 +43,17 @@ namespace COSystemLib
 
         public static ReturnCode QueryDataSet(string sql, ParameterList p, DataSet result)
         {
-            return Run(TSqlTranslator.Translate(sql), p, result);
+            return Run(TSqlTranslator.Translate(sql, BoundNames(p)), p, result);
         }
 
         public static ReturnCode Execute(string sql, ParameterList p)
         {
-            return Run(TSqlTranslator.Translate(sql), p, new DataSet());
+            return Run(TSqlTranslator.Translate(sql, BoundNames(p)), p, new DataSet());
+        }
+
+        private static IEnumerable<string> BoundNames(ParameterList p)
+        {
+            return (p ?? new ParameterList()).Select(par => par.Name);
         }
 
         public static ReturnCode RunProc(string proc, ParameterList p)

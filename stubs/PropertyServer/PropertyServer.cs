@@ -165,6 +165,9 @@ namespace PropertyServer
             HttpListenerResponse response = context.Response;
             try
             {
+                // One request per connection: an idle kept-alive connection of HttpListener can be
+                // reset when the client reuses it under load, so every reply closes its connection.
+                response.KeepAlive = false;
                 HttpListenerRequest request = context.Request;
                 if (!string.Equals(request.Url.AbsolutePath, PagePath, StringComparison.OrdinalIgnoreCase))
                 {

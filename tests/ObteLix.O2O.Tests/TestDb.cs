@@ -18,7 +18,7 @@ namespace ObteLix.O2O.Tests
         /// </summary>
         public static string Unique(string prefix)
         {
-            return prefix + DateTime.Now.ToString("HHmmssfff") + System.Threading.Interlocked.Increment(ref counter);
+            return prefix + DateTime.Now.ToString("HHmmssfff") + global::System.Threading.Interlocked.Increment(ref counter);
         }
 
         public static object Scalar(string sql, params object[] values)

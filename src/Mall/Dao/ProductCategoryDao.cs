@@ -97,7 +97,7 @@ WHERE ID = @ID";
             string strWhere = string.Empty;
             ParameterList pl = new ParameterList();
             if (!string.IsNullOrEmpty(query.KeyWord)) {
-                strWhere += " AND a.TypeName LIKE @KeyWord";
+                strWhere += " AND a.Name LIKE @KeyWord";
                 pl.addParameter("@KeyWord", SqlDbType.NVarChar, 0, '%' + query.KeyWord + '%');
             }
             else {
@@ -152,10 +152,10 @@ DELETE a FROM O2O_Mall_ProductCategory a JOIN t ON a.ID = t.ID";
             string sql = @"
 WITH cte AS 
 (
-	SELECT 1 AS Layer,ID,ParentID,TypeName,OrderID 
-	FROM dbo.O2O_Mall_ShopCategory  WHERE ParentID = 0
+	SELECT 1 AS Layer,ID,ParentID,Name,OrderID 
+	FROM dbo.O2O_Mall_ProductCategory  WHERE ParentID = 0
 	UNION   ALL
-	SELECT cte.Layer+1, b.ID,b.ParentID,b.TypeName,b.OrderID 
+	SELECT cte.Layer+1, b.ID,b.ParentID,b.Name,b.OrderID 
 	FROM dbo.O2O_Mall_ProductCategory b INNER JOIN cte ON b.ParentID= cte.ID
 )   
 SELECT * FROM cte ORDER BY Layer, OrderID";

@@ -58,6 +58,8 @@ namespace ObteLix.O2O.Property.Service
                 {
                     entity.Content = "";
                 }
+                // Built before the update overwrites the status it checks; after it, edits never pushed.
+                MessageEntity message = GetNoticeMessage(entity, isNew);
                 rc = isNew ? dao.Add(entity) : dao.Update(entity);
                 // 100 is the success code. Every later step runs only while the code is still 100.
                 if (rc.Code == 100)
@@ -78,9 +80,7 @@ namespace ObteLix.O2O.Property.Service
                     }
                     if (rc.Code == 100)
                     {
-                        // A push message is built only after the save and the rule write both
-                        // succeed.
-                        MessageEntity message = GetNoticeMessage(entity, isNew);
+                        // The push is sent only after the save and the rule write both succeed.
                         if (message != null)
                         {
                             // The message is linked to the saved notice's ID.
@@ -125,8 +125,8 @@ namespace ObteLix.O2O.Property.Service
             bool focusEnd = entity.Status == 1 && entity.IsPush;
             if (focusEnd && !isNew)
             {
-                // This reads the stored row, but only when a push is a candidate. It runs after
-                // the update, so it sees the values just saved.
+                // This reads the stored row, but only when a push is a candidate. Save calls this
+                // before the update, so it sees the status stored before this save.
                 NoticeEntity old = Get(entity.ID);
                 focusEnd = old.Status == 0;
             }
