@@ -34,6 +34,8 @@ CREATE TABLE O2O_Customer_Owner (
   -- table, so the column lives here only (O2O_Customer_SwitchIsReceivePush sets it).
   IsReceivePush  TINYINT UNSIGNED NULL DEFAULT 1,
   OpenID         VARCHAR(200) NULL DEFAULT '',
+  -- ID-card number given at registration (O2O_Customer_OwnerRegister)
+  IDNumber       VARCHAR(50) NOT NULL DEFAULT '',
   PRIMARY KEY (ID)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4 COLLATE=utf8mb4_general_ci;
 
@@ -51,6 +53,8 @@ CREATE TABLE O2O_Customer_OwnerAddress (
   OwnerName   VARCHAR(50) NULL DEFAULT '',
   MobilePhone VARCHAR(100) NULL DEFAULT '',
   CreateTime  DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
+  -- the owner's default (current) house (O2O_Customer_ModifyOwnerAddress)
+  IsDefault   TINYINT UNSIGNED NOT NULL DEFAULT 0,
   PRIMARY KEY (ID)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4 COLLATE=utf8mb4_general_ci;
 
@@ -372,6 +376,8 @@ CREATE TABLE O2O_Mall_Order (
   OwnerID                 BIGINT NULL DEFAULT 0,
   PrecinctID              INT NULL DEFAULT 0,
   OrderNo                 VARCHAR(50) NULL DEFAULT '',
+  -- 0 from the cart (O2O_Mall_AddOrder), 1 reservation (AddOrderForType1), 2 direct (AddOrderForType2)
+  `Type`                  INT NULL DEFAULT 0,
   -- OrderStatus: 1 to pay, 2 to ship, 3 shipped, 4 signed for, 5 refunding, 6 refunded,
   -- 7 cancelled, 8 to confirm
   OrderStatus             TINYINT UNSIGNED NULL DEFAULT 1,
@@ -539,6 +545,22 @@ CREATE TABLE O2O_Property_HouseInfo (
   `Level`        INT NULL DEFAULT 0,
   OrderStr       VARCHAR(100) NULL DEFAULT '',
   HouseShortName VARCHAR(200) NULL DEFAULT ''
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4 COLLATE=utf8mb4_general_ci;
+
+-- Used by O2O_Property_GetPrecinctPageLink (PageLink): the page links a property company grants
+-- to its precincts; PrecinctID 0 = every precinct of the company, else that precinct only.
+-- PicID is a System_File id.
+DROP TABLE IF EXISTS O2O_Property_PageLink;
+CREATE TABLE O2O_Property_PageLink (
+  ID         INT NOT NULL AUTO_INCREMENT,
+  CompanyID  INT NOT NULL DEFAULT 0,
+  PrecinctID INT NOT NULL DEFAULT 0,
+  `Type`     TINYINT UNSIGNED NOT NULL DEFAULT 0,
+  Name       VARCHAR(100) NOT NULL DEFAULT '',
+  Url        VARCHAR(500) NOT NULL DEFAULT '',
+  PicID      BIGINT NOT NULL DEFAULT 0,
+  OrderID    INT NOT NULL DEFAULT 0,
+  PRIMARY KEY (ID)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4 COLLATE=utf8mb4_general_ci;
 
 DROP TABLE IF EXISTS O2O_Property_Notice;

@@ -137,6 +137,11 @@ namespace COSystemLib
 
         private static ReturnCode Run(string sql, ParameterList p, DataSet result)
         {
+            if (string.IsNullOrWhiteSpace(sql))
+            {
+                // An empty batch does nothing and succeeds, as on SQL Server.
+                return new ReturnCode { Code = Success, Summary = "" };
+            }
             try
             {
                 using (var conn = new MySqlConnection(ConnectionString))

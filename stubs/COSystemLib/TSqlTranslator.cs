@@ -84,12 +84,12 @@ namespace COSystemLib
                     return "BEGIN NOT ATOMIC SIGNAL SQLSTATE '42000' SET MESSAGE_TEXT = 'The variable name ''"
                         + clash.Replace("'", "''").Replace("\\", "\\\\") + "'' has already been declared. Variable names must be unique within a query batch or stored procedure.'; END";
                 }
-                var statements = script.Batches.SelectMany(b => b.Statements).ToList();
+                var statements = Flatten(script.Batches.SelectMany(b => b.Statements)).ToList();
                 var output = new List<string>();
                 if (hasGroupConcat)
                 {
                     // T-SQL's FOR XML PATH has no length limit; GROUP_CONCAT cuts at 1024 by default.
-                    output.Add("SET SESSION group_concat_max_len = 4294967295");
+                    output.Add("SET SESSION group_concat_max_len = 1073741824");
                 }
                 if (hasReturn)
                 {
@@ -110,6 +110,15 @@ namespace COSystemLib
             }
 
             // ---- statements ------------------------------------------------------------------
+
+            /// <summary>
+            /// BEGIN … END only groups statements in T-SQL.
+            /// </summary>
+            private static IEnumerable<TSqlStatement> Flatten(IEnumerable<TSqlStatement> statements)
+            {
+                return statements.SelectMany(s => s is BeginEndBlockStatement
+                    ? Flatten(((BeginEndBlockStatement)s).StatementList.Statements) : new[] { s });
+            }
 
             private string Block(IEnumerable<TSqlStatement> statements)
             {

@@ -156,7 +156,9 @@ namespace PropertyServer
                 {
                     return;
                 }
-                ThreadPool.QueueUserWorkItem(_ => Handle(context));
+                // A thread of its own per request rather than the thread pool, so that callers
+                // blocking many pool threads on their requests do not hold the answers back.
+                new Thread(() => Handle(context)) { IsBackground = true }.Start();
             }
         }
 

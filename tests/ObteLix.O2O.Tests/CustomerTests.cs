@@ -342,8 +342,8 @@ namespace ObteLix.O2O.Tests
             Assert.Equal(new object[] { "2幢202", "未认证", p2 }, new[] { detail["HouseName"], detail["StatusName"], Int(detail["PrecinctID"]) });
 
             dao.ModifyOwnerAddress(new AddressQueryBase { OwnerID = ownerId, AddressID = second, HouseID = 82 });
-            page = dao.GetOwnerAddressList(new O2OQueryEntity { OwnerID = ownerId, PageIndex = 0, PageSize = 1 }, out total);
-            Assert.Equal(second, Int(page.Rows[0]["AddressID"]));
+            page = dao.GetOwnerAddressList(new O2OQueryEntity { OwnerID = ownerId, PageIndex = 1, PageSize = 1 }, out total);
+            Assert.Equal(first, Int(page.Rows.Cast<DataRow>().Single()["AddressID"]));
             Assert.Equal(p2, precinctOf());
 
             dao.DeleteOwnerAddress(new AddressQueryBase { OwnerID = ownerId, AddressID = second });

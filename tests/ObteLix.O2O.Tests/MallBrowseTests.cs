@@ -24,10 +24,8 @@ namespace ObteLix.O2O.Tests
 
         // ---- helpers ----
 
-        private static int NewPrecinct()
-        {
-            return (int)TestDb.Insert("INSERT INTO O2O_Property_Precinct(PrecinctName) VALUES (@p0)", TestDb.Unique("小区"));
-        }
+        private static int NewPrecinct() =>
+            (int)TestDb.Insert("INSERT INTO O2O_Property_Precinct(PrecinctName) VALUES (@p0)", TestDb.Unique("小区"));
 
         /// <summary>A shop (approved unless told otherwise), bound to the precinct when one is given.</summary>
         private static int NewShop(string lngLat = "116.397,39.908", int precinct = 0, ShopSubmitCheck check = ShopSubmitCheck.已审核, string name = null)
@@ -57,27 +55,18 @@ namespace ObteLix.O2O.Tests
             return (int)category.ID;
         }
 
-        private static int NewOwner(int precinct = 0)
-        {
-            return (int)TestDb.Insert("INSERT INTO O2O_Customer_Owner(PrecinctID, NickName, MobilePhone) VALUES (@p0, @p1, '13900000000')", precinct, TestDb.Unique("业主"));
-        }
+        private static int NewOwner(int precinct = 0) =>
+            (int)TestDb.Insert("INSERT INTO O2O_Customer_Owner(PrecinctID, NickName, MobilePhone) VALUES (@p0, @p1, '13900000000')", precinct, TestDb.Unique("业主"));
 
         /// <summary>An activity whose sign-up runs from now + beginHours to now + endHours (database clock).</summary>
-        private static int NewActivity(string precincts, int beginHours, int endHours, int max = 0, int cancel = 0)
-        {
-            return (int)TestDb.Insert("INSERT INTO O2O_Mall_Activity(PrecinctID, Title, MaxJoinSum, JoinBeginTime, JoinEndTime, IsCancel) VALUES (@p0, @p1, @p2, NOW() + INTERVAL @p3 HOUR, NOW() + INTERVAL @p4 HOUR, @p5)",
-                precincts, TestDb.Unique("活动"), max, beginHours, endHours, cancel);
-        }
+        private static int NewActivity(string precinctList, int beginHours, int endHours, int max = 0, int cancel = 0) =>
+            (int)TestDb.Insert("INSERT INTO O2O_Mall_Activity(PrecinctID, Title, MaxJoinSum, JoinBeginTime, JoinEndTime, IsCancel) VALUES (@p0, @p1, @p2, NOW() + INTERVAL @p3 HOUR, NOW() + INTERVAL @p4 HOUR, @p5)",
+                precinctList, TestDb.Unique("活动"), max, beginHours, endHours, cancel);
 
-        private static List<long> Ids(DataTable table, string column = "ProductID")
-        {
-            return table.Rows.Cast<DataRow>().Select(r => Convert.ToInt64(r[column])).ToList();
-        }
+        private static List<long> Ids(DataTable table, string column = "ProductID") =>
+            table.Rows.Cast<DataRow>().Select(r => Convert.ToInt64(r[column])).ToList();
 
-        private static int Int(object value)
-        {
-            return Convert.ToInt32(value);
-        }
+        private static int Int(object value) => Convert.ToInt32(value);
 
         // ---- J31 browsing and search ----
 
@@ -128,8 +117,7 @@ namespace ObteLix.O2O.Tests
 
             int gone = NewShop();
             new ShopService().Cancel(gone);
-            var ex = Assert.Throws<Exception>(() => dao.Dao8041(new QueryCode8041 { ShopID = gone }));
-            Assert.Equal("该门店不存在！", ex.Message);
+            Assert.Equal("该门店不存在！", Assert.Throws<Exception>(() => dao.Dao8041(new QueryCode8041 { ShopID = gone })).Message);
         }
 
         [Fact]
@@ -162,8 +150,7 @@ namespace ObteLix.O2O.Tests
             Assert.Equal(new long[] { second }, Ids(hot, "ShopCustomCategoryID"));
             Assert.Equal(shop, Int(hot.Rows[0]["ShopID"]));
 
-            var ex = Assert.Throws<Exception>(() => dao.Dao8044(new QueryCode8044 { ShopID = -1 }));
-            Assert.Equal("该门店不存在！", ex.Message);
+            Assert.Equal("该门店不存在！", Assert.Throws<Exception>(() => dao.Dao8044(new QueryCode8044 { ShopID = -1 })).Message);
         }
 
         [Fact]
@@ -233,8 +220,7 @@ namespace ObteLix.O2O.Tests
             Assert.Equal("<p>鲜奶</p>", dao.Dao8048(new QueryCode8048 { TargetID = (int)product, Type = 4 }).Rows[0]["Content"]);
 
             new ProductService().ChangeStatus(product.ToString(), 0, 1);
-            var ex = Assert.Throws<Exception>(() => dao.Dao8047(new QueryCode8047 { ProductID = product }));
-            Assert.Equal("该商品不存在或已下架！", ex.Message);
+            Assert.Equal("该商品不存在或已下架！", Assert.Throws<Exception>(() => dao.Dao8047(new QueryCode8047 { ProductID = product })).Message);
         }
 
         [Fact]

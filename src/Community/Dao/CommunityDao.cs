@@ -57,14 +57,14 @@ namespace ObteLix.O2O.Community.Dao
             // 开始时间
             if (query.BeginTime.Year > 1900 && query.BeginTime.Year < 9999)
             {
-                sqlFilter += " AND CreateTime >= @BeginTime";
+                sqlFilter += " AND t1.CreateTime >= @BeginTime";
                 parameters.addParameter("@BeginTime", SqlDbType.DateTime, 0, query.BeginTime);
             }
 
             // 结束时间
             if (query.EndTime.Year > 1900 && query.EndTime.Year < 9999)
             {
-                sqlFilter += " AND CreateTime <= @EndTime";
+                sqlFilter += " AND t1.CreateTime <= @EndTime";
                 parameters.addParameter("@EndTime", SqlDbType.DateTime, 0, query.EndTime);
             }
 
@@ -75,7 +75,7 @@ namespace ObteLix.O2O.Community.Dao
                 // Wrapping both sides in commas makes the LIKE match whole IDs in a
                 // comma-separated PrecinctID: ",1,12," contains ",12," but not ",2,". Precinct 0
                 // marks topics visible in every precinct.
-                sqlFilter += " AND ( (',' +PrecinctID +','   like '%,0,%')";//公共话题
+                sqlFilter += " AND ( (',' +t1.PrecinctID +','   like '%,0,%')";//公共话题
 
                 // Each precinct the role can see becomes its own numbered parameter,
                 // @RolePrecinctID0, @RolePrecinctID1 and so on, so the values never enter the SQL
@@ -83,13 +83,15 @@ namespace ObteLix.O2O.Community.Dao
                 string[] precinctids = query.Role.PrecinctIDs.Split(',');
                 for (int i = 0; i < precinctids.Length; i++)
                 {
-                    sqlFilter += " OR  ( ',' + PrecinctID + ','   like '%,' + @RolePrecinctID" + i + " + ',%')";
+                    sqlFilter += " OR  ( ',' + t1.PrecinctID + ','   like '%,' + @RolePrecinctID" + i + " + ',%')";
                     parameters.addParameter("@RolePrecinctID" + i, SqlDbType.NVarChar, 0, precinctids[i]);
                 }
                 sqlFilter += ")";
             }
            
 
+            // The filter names t1 (both statements alias the topic table so): unqualified PrecinctID
+            // and CreateTime were ambiguous with the joined owner and precinct tables.
             // Two result sets: the page rows, then the total row count under the same filter. {1}
             // is the checked order column, and {2} and {3} are the inclusive 1-based row bounds,
             // so Begin 11 and End 20 return the second page of ten.
@@ -106,7 +108,7 @@ namespace ObteLix.O2O.Community.Dao
                     left join O2O_Property_Precinct on t1.PrecinctID = O2O_Property_Precinct.ID
                     where 1 = 1 {0}
             ) t2 where _index BETWEEN {2} AND {3}  ORDER BY {1}
-            SELECT COUNT(id) from O2O_Community_Topic where 1 = 1 {0}
+            SELECT COUNT(id) from O2O_Community_Topic t1 where 1 = 1 {0}
             ";
 
             // Only CheckOrderBy output and the pager numbers are formatted into the text; every

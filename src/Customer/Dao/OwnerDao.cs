@@ -1284,11 +1284,13 @@ WHERE ID = @ID";
         /// <returns></returns>
         public ReturnCode EditBalance(long userid,string processType,decimal num,string memo)
         {
+            // @CurrentBalance is decimal(18,2) like TotalBalance: a bare "decimal" is decimal(18,0)
+            // and rounded the ledger's ProcessOriginNum/ProcessAfterNum to whole yuan.
             string script = "";
             if (processType.Equals("sub"))
             {
                 script = @"
-            DECLARE @CurrentBalance decimal
+            DECLARE @CurrentBalance decimal(18,2)
 	        select @CurrentBalance = O2O_Customer_Owner.TotalBalance from O2O_Customer_Owner where O2O_Customer_Owner.ID = @OwnerID
 	
             INSERT INTO [O2O_Customer_Process_Record]
@@ -1320,7 +1322,7 @@ WHERE ID = @ID";
             else if (processType.Equals("add"))
             {
                 script = @"
-            DECLARE @CurrentBalance decimal
+            DECLARE @CurrentBalance decimal(18,2)
 	        select @CurrentBalance = O2O_Customer_Owner.TotalBalance from O2O_Customer_Owner where O2O_Customer_Owner.ID = @OwnerID
 	
             INSERT INTO [O2O_Customer_Process_Record]
