@@ -1,4 +1,4 @@
-// Stand-in for the property-management company's server ("newsee" property system) that
+// Stand-in for the property-management company's server that
 // ObteLix.O2O.Common.ServerPost talks to. The real server is another company's system and is not
 // rebuilt here. This is a small HttpListener server on 127.0.0.1 that accepts what ServerPost
 // sends (POST {base}newseeserver.aspx, a Base64 body of AES-256 ECB / PKCS7 encrypted JSON
