@@ -34,10 +34,7 @@ namespace COSystemLib
         {
             var ds = new DataSet();
             ReturnCode rc = QueryDataSet(sql, p, ds);
-            if (ds.Tables.Count > 0)
-            {
-                CopyTable(ds.Tables[0], result);
-            }
+            CopyFirstTable(ds, result);
             return rc;
         }
 
@@ -65,10 +62,7 @@ namespace COSystemLib
         {
             var ds = new DataSet();
             ReturnCode rc = RunProc(proc, p, ds);
-            if (ds.Tables.Count > 0)
-            {
-                CopyTable(ds.Tables[0], result);
-            }
+            CopyFirstTable(ds, result);
             return rc;
         }
 
@@ -203,18 +197,26 @@ namespace COSystemLib
             }
         }
 
-        private static void CopyTable(DataTable from, DataTable to)
+        /// <summary>
+        /// The first result set, when there is one, into the caller's table.
+        /// </summary>
+        private static void CopyFirstTable(DataSet from, DataTable to)
         {
-            foreach (DataColumn column in from.Columns)
+            if (from.Tables.Count == 0)
+            {
+                return;
+            }
+            DataTable first = from.Tables[0];
+            foreach (DataColumn column in first.Columns)
             {
                 if (!to.Columns.Contains(column.ColumnName))
                 {
                     to.Columns.Add(column.ColumnName, column.DataType);
                 }
             }
-            foreach (DataRow row in from.Rows)
+            foreach (DataRow row in first.Rows)
             {
-                to.Rows.Add(from.Columns.Cast<DataColumn>().Select(c => row[c]).ToArray());
+                to.Rows.Add(first.Columns.Cast<DataColumn>().Select(c => row[c]).ToArray());
             }
         }
 
