@@ -12,24 +12,6 @@ namespace ObteLix.O2O.Tests
     public class CustomerTests
     {
         private readonly OwnerDao dao = new OwnerDao();
-        private static readonly Random random = new Random();
-
-        private static string NewPhone()
-        {
-            while (true)
-            {
-                string phone;
-                lock (random)
-                {
-                    phone = "13" + random.Next(0, 1000000000).ToString("D9");
-                }
-                if (Int(Cell("SELECT COUNT(1) FROM O2O_Customer_Owner WHERE MobilePhone = @p0", phone)) == 0)
-                {
-                    return phone;
-                }
-            }
-        }
-
         // a code asked for as the app does, read from the SMS that was sent
         private string SendCode(string phone, byte type)
         {
@@ -78,7 +60,7 @@ namespace ObteLix.O2O.Tests
         [Fact]
         public void AccountRun_RegisterLoginEditProfileChangePassword()
         {
-            string phone = NewPhone();
+            string phone = TestDb.NewPhone();
             string code = SendCode(phone, 1);
             DataTable registered = dao.OwnerRegister(new OwnerQueryBase { MobilePhone = phone, SMSCode = code, Password = "Secret1" });
             int ownerId = Int(registered.Rows[0]["OwnerID"]);
@@ -110,7 +92,7 @@ namespace ObteLix.O2O.Tests
                 TestDb.Insert("INSERT INTO O2O_Customer_Point_Setting(SettingName, SettingKey, SettingValue) VALUES ('用户注册积分', 'RegisterPoint', 10)");
             }
             int points = Int(setting());
-            string phone = NewPhone();
+            string phone = TestDb.NewPhone();
 
             DataRow owner = dao.OwnerRegister(new OwnerQueryBase
             {
@@ -122,7 +104,7 @@ namespace ObteLix.O2O.Tests
             Assert.Equal(new object[] { precinctId, "0571-88886666", "400-800-1234" }, new[] { Int(owner["PrecinctID"]), owner["ServiceCall"], owner["CompanyCall"] });
             DataRow found = dao.CheckMobilePhoneIsExist(phone).Rows[0];
             Assert.Equal(new object[] { "赵六", "3幢2单元501", houseId }, new[] { found["CustomerName"], found["HouseName"], Convert.ToInt64(found["HouseID"]) });
-            Assert.Empty(dao.CheckMobilePhoneIsExist(NewPhone()).Rows.Cast<DataRow>());
+            Assert.Empty(dao.CheckMobilePhoneIsExist(TestDb.NewPhone()).Rows.Cast<DataRow>());
             Assert.Equal("330106199001011234", Cell("SELECT IDNumber FROM O2O_Customer_Owner WHERE ID = @p0", ownerId));
             Assert.Equal(1, Int(Cell("SELECT COUNT(1) FROM O2O_Customer_OwnerAddress WHERE OwnerID = @p0 AND HouseID = @p1 AND IsDefault = 1", ownerId, houseId)));
 
@@ -138,7 +120,7 @@ namespace ObteLix.O2O.Tests
         [Fact]
         public void VerifyCodes_WrongStaleSupersededOrOtherPurposeCodesAreRefused()
         {
-            string phone = NewPhone();
+            string phone = TestDb.NewPhone();
             Func<string, object> register = code => dao.OwnerRegister(new OwnerQueryBase { MobilePhone = phone, SMSCode = code, Password = "pw" });
 
             Assert.Equal("该手机号码未注册！", Refusal(() => dao.GetVerifyCode(new OwnerQueryBase { MobilePhone = phone, Type = 2 })));
@@ -167,7 +149,7 @@ namespace ObteLix.O2O.Tests
         [Fact]
         public void ResetPassword_TakesACodeOnce()
         {
-            string phone = NewPhone();
+            string phone = TestDb.NewPhone();
             NewOwner(phone, "old");
             string code = SendCode(phone, 2);
 
@@ -181,7 +163,7 @@ namespace ObteLix.O2O.Tests
         [Fact]
         public void ChangeMobilePhone_MovesAccountAndDeviceToken_LogoutDropsToken()
         {
-            string phone = NewPhone(), newPhone = NewPhone(), client = TestDb.Unique("cid");
+            string phone = TestDb.NewPhone(), newPhone = TestDb.NewPhone(), client = TestDb.Unique("cid");
             int ownerId = NewOwner(phone);
             TestDb.Insert("INSERT INTO System_MobileTokenKey(UserIDMac, PushClientID) VALUES (@p0, @p1)", "1_" + phone, client);
             string code = SendCode(newPhone, 3);
@@ -202,7 +184,7 @@ namespace ObteLix.O2O.Tests
         [Fact]
         public void UploadHeadAndPushSwitch_ChangeTheProfile()
         {
-            string phone = NewPhone();
+            string phone = TestDb.NewPhone();
             int ownerId = NewOwner(phone);
 
             long fileId = Convert.ToInt64(dao.UploadHead(new HouseQueryBase { OwnerID = ownerId }).Rows[0]["FileID"]);
@@ -217,7 +199,7 @@ namespace ObteLix.O2O.Tests
         [Fact]
         public void ProfileEdits_RefuseBadValuesAndUnknownOwners()
         {
-            int ownerId = NewOwner(NewPhone());
+            int ownerId = NewOwner(TestDb.NewPhone());
             dao.ModifyOwnerInfo(new OwnerInfoQuery { OwnerID = ownerId, NickName = "甲", OwnerName = "乙", Sex = 1, Birthday = "1990-01-02" });
 
             Assert.Equal("生日格式不正确！", Refusal(() => dao.ModifyOwnerInfo(new OwnerInfoQuery { OwnerID = ownerId, NickName = "丙", Birthday = "1990-02-30" })));
@@ -239,7 +221,7 @@ namespace ObteLix.O2O.Tests
         [Fact]
         public void DeliveryAddresses_DefaultFirstWithAreaNames_EditAndDelete()
         {
-            int ownerId = NewOwner(NewPhone());
+            int ownerId = NewOwner(TestDb.NewPhone());
             int province = (int)TestDb.Insert("INSERT INTO System_Area(AreaName, AreaCode) VALUES ('浙江省', @p0)", TestDb.Unique("A"));
             int city = (int)TestDb.Insert("INSERT INTO System_Area(AreaName, AreaCode) VALUES ('杭州市', @p0)", TestDb.Unique("A"));
             var listOf = new Func<DataRow[]>(() => dao.GetOwnerDeliveryAddressList(new HouseQueryBase { OwnerID = ownerId }).Rows.Cast<DataRow>().ToArray());
@@ -267,7 +249,7 @@ namespace ObteLix.O2O.Tests
         [Fact]
         public void DeliveryAddresses_RefuseOtherOwnersAddressAndMissingFields()
         {
-            int ownerId = NewOwner(NewPhone()), otherId = NewOwner(NewPhone());
+            int ownerId = NewOwner(TestDb.NewPhone()), otherId = NewOwner(TestDb.NewPhone());
             int a = Int(dao.AddOwnerDeliveryAddress(Delivery(ownerId, "甲")).Rows[0]["DeliveryAddressID"]);
             var foreign = Delivery(otherId, "乙");
             foreign.DeliveryAddressID = a;
@@ -289,7 +271,7 @@ namespace ObteLix.O2O.Tests
         [Fact]
         public void BankCards_BindListDetailPayRecordsUnbind()
         {
-            int ownerId = NewOwner(NewPhone());
+            int ownerId = NewOwner(TestDb.NewPhone());
             int card = Int(dao.AddOwnerBankCard(Card(ownerId, "6222020200112233")).Rows[0]["ID"]);
 
             DataRow listed = dao.GetOwnerBankCardList(new QueryCode8085 { OwnerID = ownerId }).Rows.Cast<DataRow>().Single();
@@ -310,7 +292,7 @@ namespace ObteLix.O2O.Tests
         [Fact]
         public void BankCards_RefuseDuplicatesAndOtherOwnersCards()
         {
-            int ownerId = NewOwner(NewPhone()), otherId = NewOwner(NewPhone());
+            int ownerId = NewOwner(TestDb.NewPhone()), otherId = NewOwner(TestDb.NewPhone());
             int card = Int(dao.AddOwnerBankCard(Card(ownerId, "6222020200445566")).Rows[0]["ID"]);
 
             Assert.Equal("该银行卡已绑定！", Refusal(() => dao.AddOwnerBankCard(Card(ownerId, "6222020200445566"))));
@@ -324,7 +306,7 @@ namespace ObteLix.O2O.Tests
         [Fact]
         public void OwnerAddresses_AddListDetailSetDefaultDelete()
         {
-            int ownerId = NewOwner(NewPhone());
+            int ownerId = NewOwner(TestDb.NewPhone());
             int p1 = NewPrecinct(), p2 = NewPrecinct();
             TestDb.Insert("INSERT INTO O2O_Property_HouseInfo(PrecinctID, HouseID, HouseName) VALUES (@p0, 81, '1幢101'), (@p1, 82, '2幢202')", p1, p2);
             var service = new OwnerService();
@@ -355,7 +337,7 @@ namespace ObteLix.O2O.Tests
         [Fact]
         public void OwnerAddresses_RefuseUnknownOwnerDuplicateHouseAndOtherOwnersAddress()
         {
-            int ownerId = NewOwner(NewPhone()), otherId = NewOwner(NewPhone());
+            int ownerId = NewOwner(TestDb.NewPhone()), otherId = NewOwner(TestDb.NewPhone());
             int precinct = NewPrecinct();
             var service = new OwnerService();
             int address = Int(service.AddOwnerAddress(new QueryCode8009 { OwnerID = ownerId, HouseID = 91, PrecinctID = precinct }).Rows[0]["AddressID"]);
@@ -380,7 +362,7 @@ namespace ObteLix.O2O.Tests
         public void NoticeInbox_PublishedNoticesOfTheOwnersPrecinct_CountIsUnread()
         {
             int precinct = NewPrecinct(), elsewhere = NewPrecinct();
-            int ownerId = NewOwner(NewPhone());
+            int ownerId = NewOwner(TestDb.NewPhone());
             TestDb.Scalar("UPDATE O2O_Customer_Owner SET PrecinctID = @p0 WHERE ID = @p1", precinct, ownerId);
             int older = Notice(precinct, 1, "停水通知", 1, "-2 HOUR");
             int newer = Notice(precinct, 2, "社区活动", 1, "-1 HOUR");
@@ -407,7 +389,7 @@ namespace ObteLix.O2O.Tests
         [Fact]
         public void FeedbackAndLaunch_AreRecorded()
         {
-            int ownerId = NewOwner(NewPhone());
+            int ownerId = NewOwner(TestDb.NewPhone());
             string title = TestDb.Unique("建议");
 
             dao.Dao8038(new QueryCode8038 { OwnerID = ownerId, Title = title, ContactInfo = "qq:1234", Content = "希望增加夜间配送" });

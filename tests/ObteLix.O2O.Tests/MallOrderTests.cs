@@ -18,17 +18,8 @@ namespace ObteLix.O2O.Tests
     public class MallOrderTests
     {
         private readonly MallAPIDao dao = new MallAPIDao();
-        private static readonly Random random = new Random();
 
         // ---- helpers ----
-
-        private static string NewPhone()
-        {
-            lock (random)
-            {
-                return "139" + random.Next(0, 100000000).ToString("D8");
-            }
-        }
 
         private static int NewShop(string phone = "13800000000", string useAlipayDefault = "")
         {
@@ -178,7 +169,7 @@ namespace ObteLix.O2O.Tests
         [Fact]
         public void Reservation_WaitsForTheShopAndTextsItsPhone()
         {
-            string phone = NewPhone();
+            string phone = TestDb.NewPhone();
             int shop = NewShop(phone);
             long product = NewProduct(shop, 88m, 3);
             int owner = NewOwner(0m);

@@ -12,6 +12,7 @@ namespace ObteLix.O2O.Tests
     public static class TestDb
     {
         private static int counter;
+        private static readonly Random random = new Random();
 
         /// <summary>
         /// A name no other test run has used.
@@ -19,6 +20,25 @@ namespace ObteLix.O2O.Tests
         public static string Unique(string prefix)
         {
             return prefix + DateTime.Now.ToString("HHmmssfff") + global::System.Threading.Interlocked.Increment(ref counter);
+        }
+
+        /// <summary>
+        /// A mobile phone number that no owner has.
+        /// </summary>
+        public static string NewPhone()
+        {
+            while (true)
+            {
+                string phone;
+                lock (random)
+                {
+                    phone = "13" + random.Next(0, 1000000000).ToString("D9");
+                }
+                if (Convert.ToInt32(Scalar("SELECT COUNT(1) FROM O2O_Customer_Owner WHERE MobilePhone = @p0", phone)) == 0)
+                {
+                    return phone;
+                }
+            }
         }
 
         public static object Scalar(string sql, params object[] values)
