@@ -1593,6 +1593,27 @@ SET NAMES utf8mb4;
 -- Status: 待付款, or 待发货 for cash on delivery or an order paid wholly from balance.
 -- Returns one row (OrderID, OrderNo) per order; code 100.
 -- ---------------------------------------------------------------------------------------------
+DROP PROCEDURE IF EXISTS O2O_Mall_DeliverySnapshot;
+DELIMITER $$
+-- The copy of an owner's delivery address that an order keeps (AddOrder, AddOrderForType2,
+-- UpdaeOrder): contact, phone, address and the area names; Found = 0 when the owner has no such
+-- address.
+CREATE PROCEDURE O2O_Mall_DeliverySnapshot(IN AddressID INT, IN Owner BIGINT, OUT Found INT,
+    OUT Contact VARCHAR(200), OUT Phone VARCHAR(50), OUT Address VARCHAR(500), OUT Area VARCHAR(200))
+BEGIN
+    SET Found = 0;
+    SELECT 1, d.ContactName, d.ContactPhone, d.Address,
+           CONCAT_WS(' ', NULLIF(a1.AreaName, ''), NULLIF(a2.AreaName, ''), NULLIF(a3.AreaName, ''), NULLIF(a4.AreaName, ''))
+      INTO Found, Contact, Phone, Address, Area
+      FROM O2O_Customer_DeliveryAddress d
+      LEFT JOIN System_Area a1 ON a1.ID = d.ProvinceID
+      LEFT JOIN System_Area a2 ON a2.ID = d.CityID
+      LEFT JOIN System_Area a3 ON a3.ID = d.AreaID
+      LEFT JOIN System_Area a4 ON a4.ID = d.StreetID
+     WHERE d.ID = AddressID AND d.OwnerID = Owner;
+END$$
+DELIMITER ;
+
 DROP PROCEDURE IF EXISTS O2O_Mall_AddOrder;
 DELIMITER $$
 CREATE PROCEDURE O2O_Mall_AddOrder(
@@ -1685,16 +1706,7 @@ proc: BEGIN
     END IF;
 
     IF IFNULL(OwnerDeliveryAddressID, 0) > 0 THEN
-        SET v_n = 0;
-        SELECT 1, d.ContactName, d.ContactPhone, d.Address,
-               CONCAT_WS(' ', NULLIF(a1.AreaName, ''), NULLIF(a2.AreaName, ''), NULLIF(a3.AreaName, ''), NULLIF(a4.AreaName, ''))
-          INTO v_n, v_contact, v_phone, v_address, v_area
-          FROM O2O_Customer_DeliveryAddress d
-          LEFT JOIN System_Area a1 ON a1.ID = d.ProvinceID
-          LEFT JOIN System_Area a2 ON a2.ID = d.CityID
-          LEFT JOIN System_Area a3 ON a3.ID = d.AreaID
-          LEFT JOIN System_Area a4 ON a4.ID = d.StreetID
-         WHERE d.ID = OwnerDeliveryAddressID AND d.OwnerID = OwnerID;
+        CALL O2O_Mall_DeliverySnapshot(OwnerDeliveryAddressID, OwnerID, v_n, v_contact, v_phone, v_address, v_area);
         IF v_n = 0 THEN
             ROLLBACK; SELECT '收货地址不存在！' AS Message; SET ReturnValue = -6; LEAVE proc;
         END IF;
@@ -1885,16 +1897,7 @@ proc: BEGIN
     END IF;
 
     IF IFNULL(OwnerDeliveryAddressID, 0) > 0 THEN
-        SET v_n = 0;
-        SELECT 1, d.ContactName, d.ContactPhone, d.Address,
-               CONCAT_WS(' ', NULLIF(a1.AreaName, ''), NULLIF(a2.AreaName, ''), NULLIF(a3.AreaName, ''), NULLIF(a4.AreaName, ''))
-          INTO v_n, v_contact, v_phone, v_address, v_area
-          FROM O2O_Customer_DeliveryAddress d
-          LEFT JOIN System_Area a1 ON a1.ID = d.ProvinceID
-          LEFT JOIN System_Area a2 ON a2.ID = d.CityID
-          LEFT JOIN System_Area a3 ON a3.ID = d.AreaID
-          LEFT JOIN System_Area a4 ON a4.ID = d.StreetID
-         WHERE d.ID = OwnerDeliveryAddressID AND d.OwnerID = OwnerID;
+        CALL O2O_Mall_DeliverySnapshot(OwnerDeliveryAddressID, OwnerID, v_n, v_contact, v_phone, v_address, v_area);
         IF v_n = 0 THEN
             ROLLBACK; SELECT '收货地址不存在！' AS Message; SET ReturnValue = -6; LEAVE proc;
         END IF;
@@ -1973,15 +1976,7 @@ proc: BEGIN
     END IF;
 
     IF IFNULL(OwnerDeliveryAddressID, 0) > 0 THEN
-        SELECT 1, d.ContactName, d.ContactPhone, d.Address,
-               CONCAT_WS(' ', NULLIF(a1.AreaName, ''), NULLIF(a2.AreaName, ''), NULLIF(a3.AreaName, ''), NULLIF(a4.AreaName, ''))
-          INTO v_n, v_contact, v_phone, v_address, v_area
-          FROM O2O_Customer_DeliveryAddress d
-          LEFT JOIN System_Area a1 ON a1.ID = d.ProvinceID
-          LEFT JOIN System_Area a2 ON a2.ID = d.CityID
-          LEFT JOIN System_Area a3 ON a3.ID = d.AreaID
-          LEFT JOIN System_Area a4 ON a4.ID = d.StreetID
-         WHERE d.ID = OwnerDeliveryAddressID AND d.OwnerID = OwnerID;
+        CALL O2O_Mall_DeliverySnapshot(OwnerDeliveryAddressID, OwnerID, v_n, v_contact, v_phone, v_address, v_area);
         IF v_n = 0 THEN
             ROLLBACK; SELECT '收货地址不存在！' AS Message; SET ReturnValue = -6; LEAVE proc;
         END IF;
