@@ -55,15 +55,18 @@ namespace ObteLix.O2O.Tests
         public void ShopSave_PayConfigWithAnEmptyField_IsDeleted()
         {
             var svc = new ShopService();
-            var shop = NewShop(0);
+            ShopEntity shop = NewShop(0), other = NewShop(0);
+            Ok(svc.Save(other));
             Ok(svc.Save(shop));
 
+            // blank Alipay fields: the delete goes by this shop's scope
             ShopEntity got = svc.Get((int)shop.ID);
-            got.PayConfig.RSAPrivateKey = "";
+            got.PayConfig = new PayConfigEntity { SellerEmail = "a@b" };
             Ok(svc.Save(got));
             got = svc.Get((int)shop.ID);
             Assert.Null(got.PayConfig);
             Assert.NotNull(got.WxPayConfig);
+            Assert.NotNull(svc.Get((int)other.ID).PayConfig);
 
             got.PayConfig = new PayConfigEntity();
             got.WxPayConfig.Partner = null;
@@ -132,7 +135,7 @@ namespace ObteLix.O2O.Tests
             Assert.Equal("s2|123456", stored.SellerEmail + "|" + stored.MD5Key);
             Assert.Equal("k2", svc.Query(new PayConfigQuery { ShopID = shop, PayType = weixin }).MD5Key);
 
-            Ok(svc.Delete(stored));
+            Ok(svc.Delete(new PayConfigEntity { ShopID = shop, PayType = alipay }));
             Assert.Null(svc.Get((int)first));
             Assert.Equal(wx, svc.Query(new PayConfigQuery { ShopID = shop }).ID);
             Ok(svc.Delete(new PayConfigEntity { ID = first }));

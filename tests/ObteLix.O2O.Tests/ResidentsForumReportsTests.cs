@@ -180,7 +180,7 @@ namespace ObteLix.O2O.Tests
             TestDb.Insert("INSERT INTO O2O_Customer_Point_Record(OwnerID, ProcessType, ProcessNum, CreateTime) VALUES (@p0, 3, 1, NOW() - INTERVAL 1 DAY)", owner);
             TestDb.Insert("INSERT INTO O2O_Customer_Point_Record(OwnerID, ProcessType, ProcessNum) VALUES (@p0, 4, 1)", owner);
 
-            Assert.Equal(5, app.LoginAddPoint(owner));
+            Assert.Equal(login, app.LoginAddPoint(owner));
             Assert.Equal(0, app.LoginAddPoint(owner));
 
             Assert.Equal(1 + login, app.GetCustomerTotalPoint(owner));
@@ -230,11 +230,12 @@ namespace ObteLix.O2O.Tests
             var replies = forum.GetTopicReplyList(new TopicReplyQuery(admin) { TopicID = (int)topic });
             Assert.Equal(reader, Assert.Single(replies).OwnerID);
 
-            long reply = Convert.ToInt64(TestDb.Scalar("SELECT ID FROM O2O_Community_Reply WHERE TopicID = @p0", topic));
-            Assert.Equal(100, forum.DeleteTopicReply((int)reply).Code);
+            // moderators delete by the IDs they were listed
+            Assert.Equal(topic, row.ID);
+            Assert.Equal(100, forum.DeleteTopicReply((int)replies[0].ID).Code);
             Assert.Equal(0, forum.GetTopicReplyList(new TopicReplyQuery(admin) { TopicID = (int)topic }).RecodeCount);
             forumApp.AddCommunityReply(new QueryCode8098 { TopicID = topic, OwnerID = reader, Content = "再回复" });
-            Assert.Equal(100, forum.Delete((int)topic).Code);
+            Assert.Equal(100, forum.Delete((int)row.ID).Code);
             Assert.Equal(0, Count("O2O_Community_Topic", "ID = @p0", topic) + Count("O2O_Community_Reply", "TopicID = @p0", topic));
             Assert.Equal(100, forum.DeleteTopicType((int)typeId).Code);
             Assert.DoesNotContain(forum.GetTopicTypeList(), t => t.ID == typeId);
@@ -326,7 +327,7 @@ namespace ObteLix.O2O.Tests
         public void Reports_UserListsShowTheOwnersMade()
         {
             long today = Owner(balance: 8m, points: 6), old = Owner(daysAgo: 2);
-            Order(today, 4, 1, 30m, 0m, 1);
+            Order(today, 4, 1, 30m, 0m, 1, 2);
             Order(today, 7, 1, 12m, 0m, 2);
             var query = new ReportUserQuery(Admin()) { Pager = new Pager(1, int.MaxValue, "x;y") };
 
@@ -336,7 +337,7 @@ namespace ObteLix.O2O.Tests
             Assert.Equal(registered.Select(o => o.ID).OrderBy(i => i), registered.Select(o => o.ID));
 
             OwnerEntity buyer = reports.GetOrderTopUserList(query).Single(o => o.ID == today);
-            Assert.Equal(new object[] { 42m, 2, 3 }, new object[] { buyer.OrderChargeSum, buyer.orderCount, buyer.prudocutCount });
+            Assert.Equal(new object[] { 42m, 2, 5 }, new object[] { buyer.OrderChargeSum, buyer.orderCount, buyer.prudocutCount });
 
             var rich = reports.GetTopBalanceUserList(query);
             Assert.Equal(8m, rich.Single(o => o.ID == today).TotalBalance);
@@ -423,14 +424,13 @@ namespace ObteLix.O2O.Tests
             Assert.Equal($"False False 0 -1 {own} {own} True", scope(shop, menu));
             Assert.Equal("False False 0 -1 -1 -1 False", scope(TestDb.Unique("nobody"), TestDb.Unique("menu")));
 
-            // RoleEntity (Common.Role.OwnerDao) counts Category 0 as admin (flagged, kept as written)
             Func<string, string> entity = account =>
             {
                 RoleEntity e = RoleFactory.Create(menu, account);
                 return string.Join(" ", e.IsAdmin, e.OwnerCompanyID, "[" + e.OwnerPrecinctIDs + "]", "[" + e.OwnerShopIDs + "]", e.Delete);
             };
-            Assert.Equal("False 0 [] [] True", entity(admin));
-            Assert.Equal("True 0 [] [] True", entity(precinct));
+            Assert.Equal("True 0 [] [] True", entity(admin));
+            Assert.Equal($"False {company} [{p1}] [] True", entity(precinct));
             Assert.Equal($"False 0 [] [{own}] True", entity(shop));
             Assert.Equal($"False {company} [] [] True", entity(companyAdmin));
             Assert.False(RoleFactory.Create("", shop).Read);

@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using COSystemLib;
 using COSystemLib.Base;
+using ObteLix.O2O.Common.Enum;
 
 namespace ObteLix.O2O.Common.Role
 {
@@ -15,8 +16,8 @@ namespace ObteLix.O2O.Common.Role
         /// </summary>
         public bool IsAdmin(string account)
         {
-            // An account counts as admin only when an active row has Category "0". If the account
-            // is missing or inactive, the result is false.
+            // An account counts as admin only when an active row has Category AccoutCategory.Admin.
+            // If the account is missing or inactive, the result is false.
             string sql = @"SELECT TOP 1 Category FROM dbo.O2O_Property_Account WHERE Account = @Account AND Status = 1";
             ParameterList pl = new ParameterList();
             pl.addParameter("@Account", SqlDbType.VarChar, 0, account);
@@ -25,7 +26,7 @@ namespace ObteLix.O2O.Common.Role
 
             bool res = false;
             if (dt.Rows.Count == 1) {
-                res = dt.Rows[0]["Category"].ToString() == "0";
+                res = dt.Rows[0]["Category"].ToString() == ((int)AccoutCategory.Admin).ToString();
             }
             return res;
         }

@@ -8,6 +8,13 @@ namespace ObteLix.O2O.Community.Entity
     /// </summary>
     public class TopicEntity : NSEntityBase
     {
+        private long _ID;
+
+        public long ID
+        {
+            get { return _ID; }
+            set { _ID = value; }
+        }
         private long _OwnerID;
 
         public long OwnerID

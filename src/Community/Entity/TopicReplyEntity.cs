@@ -7,6 +7,13 @@ namespace ObteLix.O2O.Community.Entity
     /// </summary>
     public class TopicReplyEntity : NSEntityBase
     {
+        private long _ID;
+
+        public long ID
+        {
+            get { return _ID; }
+            set { _ID = value; }
+        }
 
         private long _TopicID;
 

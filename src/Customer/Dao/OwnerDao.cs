@@ -1444,8 +1444,6 @@ WHERE ID = @ID";
             DataSource.Query(sql, pList, dt);
             if (dt.Rows.Count == 0)
             {
-                totalPoint = 5;
-
                 ParameterList pList2 = new ParameterList();
                 pList2.addParameter("@OwnerID", SqlDbType.BigInt, 4, OwnerID);
                 sql = @"
@@ -1481,10 +1479,12 @@ WHERE ID = @ID";
 		               ,@CurrentUserTotalPoint + @ProcessPoint
 		               ,getdate())
                  END
+                 SELECT @ProcessPoint
                 ";
 
                 DataTable dt2 = new DataTable();
                 DataSource.Query(sql, pList2, dt2);
+                totalPoint = PublicFuction.CNullToInt(dt2.Rows[0][0]);
             }
             return totalPoint;
         }

@@ -110,13 +110,12 @@ namespace ObteLix.O2O.Mall.Service
             // If no matching configuration is found, deleting counts as success with code 100.
             ReturnCode rcode = new ReturnCode() { Code = 100 };
 
-            // Unlike Save, PayType is not part of this lookup, yet the delete that follows goes by
-            // entity.ID alone.
-            PayConfigEntity model = Query(new PayConfigQuery() { ID = entity.ID, ShopID = entity.ShopID, PrecinctID = entity.PrecinctID, CompanyID = entity.CompanyID });
+            // As in Save, PayType is part of this lookup; the configuration found is deleted.
+            PayConfigEntity model = Query(new PayConfigQuery() { ID = entity.ID, ShopID = entity.ShopID, PrecinctID = entity.PrecinctID, CompanyID = entity.CompanyID, PayType = entity.PayType });
 
             if (model != null)
             {
-                rcode = dao.Delete(entity.ID, 0);
+                rcode = dao.Delete(model.ID, 0);
             }
 
             return rcode;

@@ -73,6 +73,7 @@ namespace ObteLix.O2O.Mall.Service
                 //支付宝
                 PayConfigEntity payConfig = entity.PayConfig;
                 payConfig.PayType = (int)PayType.支付宝;
+                payConfig.ShopID = entity.ID;
 
                 // All five Alipay fields must be filled in to save; if any one is empty the stored
                 // Alipay configuration is deleted.
@@ -82,8 +83,6 @@ namespace ObteLix.O2O.Mall.Service
                     && !String.IsNullOrEmpty(payConfig.RSAPrivateKey)
                     && !String.IsNullOrEmpty(payConfig.RSAPublicKey))
                 {
-                    payConfig.ShopID = entity.ID;
-
                     rcode = new PayConfigService().Save(payConfig);
                 }
                 else
@@ -95,6 +94,7 @@ namespace ObteLix.O2O.Mall.Service
                 //自定义二维码（扫码支付模式一）需要appid secret partnerkey
                 PayConfigEntity wxpayConfig = entity.WxPayConfig;
                 wxpayConfig.PayType = (int)PayType.WeiXin;
+                wxpayConfig.ShopID = entity.ID;
 
                 // The WeChat result overwrites the Alipay result, so a failed Alipay save is not
                 // reported when the WeChat step succeeds.
@@ -102,8 +102,6 @@ namespace ObteLix.O2O.Mall.Service
                     && !String.IsNullOrEmpty(wxpayConfig.Partner)
                     && !String.IsNullOrEmpty(wxpayConfig.MD5Key))
                 {
-                    wxpayConfig.ShopID = entity.ID;
-
                     rcode = new PayConfigService().Save(wxpayConfig);
                 }
                 else

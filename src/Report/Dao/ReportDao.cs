@@ -165,16 +165,14 @@ namespace ObteLix.O2O.Report.Dao
             ParameterList pl = new ParameterList();
 
 
-            // Joining order details repeats each order once per detail row, so SUM(ChargeSum) and
-            // COUNT(t2.ID) are multiplied by the number of lines per order. An order of 100 with
-            // three detail rows adds 300 and counts as 3. Members without orders stay in the list
-            // with NULL sums.
+            // Order details are summed per order first, so each order counts once. Members without
+            // orders stay in the list with NULL sums.
             string strSQL = @"
             select * from (
                 SELECT  t1.ID ,t1.NickName,t1.MobilePhone,t1.CreateTime,SUM(ChargeSum) as OrderChargeSum,COUNT(t2.ID) as orderCount, SUM(t3.count) as prudocutCount ,ROW_NUMBER() OVER (ORDER BY sum(ChargeSum) desc) _index 
                     from O2O_Customer_Owner t1
                     left join O2O_Mall_Order t2 on t1.ID = t2.OwnerID
-                    left join O2O_Mall_OrderDetail t3 on t2.ID = t3.OrderID
+                    left join (select OrderID, SUM(Count) as count from O2O_Mall_OrderDetail group by OrderID) t3 on t2.ID = t3.OrderID
                     group by t1.ID ,t1.NickName,t1.MobilePhone,t1.CreateTime
             ) tt where _index BETWEEN {0} AND {1}  ORDER BY OrderChargeSum desc
             SELECT COUNT(id) from O2O_Customer_Owner 
