@@ -646,7 +646,7 @@ CREATE PROCEDURE O2O_Customer_GetOwnerAddressList(IN OwnerID INT, IN PageIndex I
 BEGIN
   DECLARE v_size INT DEFAULT IF(IFNULL(PageSize, 0) > 0, PageSize, 20);
   DECLARE v_offset INT DEFAULT GREATEST(IFNULL(PageIndex, 0), 0) * v_size;
-  SELECT a.ID AS AddressID, CONCAT(IFNULL(p.PrecinctName, ''), a.HouseName) AS Address, a.`Status` AS `Status`,
+  SELECT a.ID AS AddressID, a.HouseName AS Address, a.`Status` AS `Status`,
          CASE a.`Status` WHEN 0 THEN '未认证' WHEN 1 THEN '认证通过' WHEN 2 THEN '认证不通过' ELSE '' END AS StatusName,
          a.PrecinctID AS PrecinctID, IFNULL(p.PrecinctName, '') AS PrecinctName, a.HouseID AS HouseID,
          a.HouseName AS HouseName, IFNULL(p.PrecinctName, '') AS PrecinctShortName, a.OwnerName AS OwnerName
@@ -667,7 +667,7 @@ main: BEGIN
   IF NOT EXISTS (SELECT 1 FROM O2O_Customer_OwnerAddress a WHERE a.ID = AddressID) THEN
     SELECT '该地址不存在！' AS Message; LEAVE main;
   END IF;
-  SELECT a.ID AS AddressID, CONCAT(IFNULL(p.PrecinctName, ''), a.HouseName) AS Address, a.`Status` AS `Status`,
+  SELECT a.ID AS AddressID, a.HouseName AS Address, a.`Status` AS `Status`,
          CASE a.`Status` WHEN 0 THEN '未认证' WHEN 1 THEN '认证通过' WHEN 2 THEN '认证不通过' ELSE '' END AS StatusName,
          a.PrecinctID AS PrecinctID, IFNULL(p.PrecinctName, '') AS PrecinctName, a.HouseID AS HouseID,
          a.HouseName AS HouseName, IFNULL(p.PrecinctName, '') AS PrecinctShortName, a.OwnerName AS OwnerName
@@ -1591,6 +1591,7 @@ SET NAMES utf8mb4;
 -- from the app is not trusted: ChargeSum = total - balance used. @UseBalance is taken from the
 -- owner's TotalBalance (spread over the orders in shop order) with a ledger row each.
 -- Status: 待付款, or 待发货 for cash on delivery or an order paid wholly from balance.
+-- Stock is checked; an order takes it (and adds to DealCount) when it comes to 待发货.
 -- Returns one row (OrderID, OrderNo) per order; code 100.
 -- ---------------------------------------------------------------------------------------------
 DROP PROCEDURE IF EXISTS O2O_Mall_DeliverySnapshot;
@@ -1722,7 +1723,7 @@ proc: BEGIN
     IF v_use > v_total THEN
         ROLLBACK; SELECT '使用余额不能超过订单金额！' AS Message; SET ReturnValue = -7; LEAVE proc;
     END IF;
-    IF v_use > v_balance THEN
+    IF v_use > 0 AND v_use > v_balance THEN
         ROLLBACK; SELECT '余额不足！' AS Message; SET ReturnValue = -8; LEAVE proc;
     END IF;
 
@@ -1770,9 +1771,11 @@ proc: BEGIN
            AND (v_shopFilter = 0 OR c.ShopID = v_shopFilter) AND p.ShopID = v_shop
          GROUP BY p.ID, p.Price;
 
-        UPDATE O2O_Mall_Product p JOIN O2O_Mall_OrderDetail d ON d.ProductID = p.ID
-           SET p.Stock = p.Stock - d.`Count`, p.DealCount = IFNULL(p.DealCount, 0) + d.`Count`
-         WHERE d.OrderID = v_order;
+        IF v_status = 2 THEN
+            UPDATE O2O_Mall_Product p JOIN O2O_Mall_OrderDetail d ON d.ProductID = p.ID
+               SET p.Stock = p.Stock - d.`Count`, p.DealCount = IFNULL(p.DealCount, 0) + d.`Count`
+             WHERE d.OrderID = v_order;
+        END IF;
 
         INSERT INTO O2O_Mall_OrderStatusDetail (OrderID, OrderStatus, Abstract, CreateDate, Remark, CreateUserID)
         VALUES (v_order, v_status, CONCAT('状态[', ELT(v_status, '待付款', '待发货'), ']'), NOW(), '提交订单', 0);
@@ -1799,7 +1802,7 @@ DELIMITER ;
 
 -- ---------------------------------------------------------------------------------------------
 -- 8083: in-store reservation of one product of @ShopID. The order waits for the shop (待确认;
--- the back office sets the price through OrderService.SaveProcess), so stock is not touched.
+-- the back office sets the price through OrderService.SaveProcess); stock is checked, not taken.
 -- The caller then reads the shop's phone by @OrderNo and texts it. Row (OrderID, OrderNo); 100.
 -- ---------------------------------------------------------------------------------------------
 DROP PROCEDURE IF EXISTS O2O_Mall_AddOrderForType1;
@@ -1809,19 +1812,24 @@ CREATE PROCEDURE O2O_Mall_AddOrderForType1(
     OUT ReturnValue INT)
 proc: BEGIN
     DECLARE v_shop INT;
+    DECLARE v_name VARCHAR(200);
     DECLARE v_price DECIMAL(18,2);
+    DECLARE v_stock INT;
     DECLARE v_order BIGINT;
     DECLARE EXIT HANDLER FOR SQLEXCEPTION BEGIN ROLLBACK; RESIGNAL; END;
 
     IF NOT EXISTS (SELECT 1 FROM O2O_Customer_Owner ow WHERE ow.ID = OwnerID) THEN
         SELECT '该业主不存在！' AS Message; SET ReturnValue = -1; LEAVE proc;
     END IF;
-    SELECT p.ShopID, IFNULL(p.Price, 0) INTO v_shop, v_price
+    SELECT p.ShopID, p.Name, IFNULL(p.Price, 0), IFNULL(p.Stock, 0) INTO v_shop, v_name, v_price, v_stock
       FROM O2O_Mall_Product p JOIN O2O_Mall_Shop s ON s.ID = p.ShopID
      WHERE p.ID = ProductID AND (IFNULL(ShopID, 0) = 0 OR p.ShopID = ShopID)
        AND IFNULL(p.IsCanceled, 0) = 0 AND p.IsShelves = 1 AND IFNULL(s.IsCanceled, 0) = 0;
     IF v_shop IS NULL THEN
         SELECT '该商品不存在或已下架！' AS Message; SET ReturnValue = -2; LEAVE proc;
+    END IF;
+    IF v_stock < 1 THEN
+        SELECT CONCAT('商品【', v_name, '】库存不足！') AS Message; SET ReturnValue = -4; LEAVE proc;
     END IF;
 
     START TRANSACTION;
@@ -1842,7 +1850,7 @@ DELIMITER ;
 
 -- ---------------------------------------------------------------------------------------------
 -- 8106: direct order of one product (count 1) with delivery data: 待付款 at the product price
--- plus the delivery fee; stock -1, DealCount +1. Pay type and balance are chosen later (8084).
+-- plus the delivery fee; stock is checked, taken when paid. Pay type and balance are chosen later (8084).
 -- Row (OrderID, OrderNo); 100.
 -- ---------------------------------------------------------------------------------------------
 DROP PROCEDURE IF EXISTS O2O_Mall_AddOrderForType2;
@@ -1918,7 +1926,6 @@ proc: BEGIN
     SET v_order = LAST_INSERT_ID();
     INSERT INTO O2O_Mall_OrderDetail (OrderID, ProductID, Price, `Count`, CreateDate, IsCanceled, IsCommented)
     VALUES (v_order, ProductID, v_price, 1, NOW(), 0, 0);
-    UPDATE O2O_Mall_Product p SET p.Stock = p.Stock - 1, p.DealCount = IFNULL(p.DealCount, 0) + 1 WHERE p.ID = ProductID;
     INSERT INTO O2O_Mall_OrderStatusDetail (OrderID, OrderStatus, Abstract, CreateDate, Remark, CreateUserID)
     VALUES (v_order, 1, '状态[待付款]', NOW(), '提交订单', 0);
     COMMIT;
@@ -1932,7 +1939,8 @@ DELIMITER ;
 -- 8084: the owner changes an unpaid order (待付款): pay type, delivery address (snapshot) and the
 -- balance used. The order total (ChargeSum + UseBalance) stays; ChargeSum = total - @UseBalance
 -- (the app's @ChargeSum is not trusted). More balance is taken from the owner, less is given
--- back, each with a ledger row; an order then paid wholly from balance becomes 待发货. Code 100.
+-- back, each with a ledger row; an order then paid wholly from balance becomes 待发货 and takes
+-- its stock. Code 100.
 -- ---------------------------------------------------------------------------------------------
 DROP PROCEDURE IF EXISTS O2O_Mall_UpdaeOrder;
 DELIMITER $$
@@ -1971,7 +1979,7 @@ proc: BEGIN
     IF v_use > v_total THEN
         ROLLBACK; SELECT '使用余额不能超过订单金额！' AS Message; SET ReturnValue = -7; LEAVE proc;
     END IF;
-    IF v_use - v_old > v_balance THEN
+    IF v_use > v_old AND v_use - v_old > v_balance THEN
         ROLLBACK; SELECT '余额不足！' AS Message; SET ReturnValue = -8; LEAVE proc;
     END IF;
 
@@ -2003,6 +2011,9 @@ proc: BEGIN
     IF v_total = v_use THEN
         INSERT INTO O2O_Mall_OrderStatusDetail (OrderID, OrderStatus, Abstract, CreateDate, Remark, CreateUserID)
         VALUES (OrderID, 2, '状态[待付款]-状态[待发货]', NOW(), '余额支付', 0);
+        UPDATE O2O_Mall_Product p JOIN O2O_Mall_OrderDetail d ON d.ProductID = p.ID
+           SET p.Stock = p.Stock - d.`Count`, p.DealCount = IFNULL(p.DealCount, 0) + d.`Count`
+         WHERE d.OrderID = OrderID;
     END IF;
     COMMIT;
     SET ReturnValue = 100;
@@ -2013,7 +2024,7 @@ DELIMITER ;
 -- Payment notification (MallAPIDao.OrderCharge, code returned raw to the notify page).
 -- A successful trade (@TradeStatus TRADE_SUCCESS / TRADE_FINISHED, cut to 10 characters, or
 -- WeChat's SUCCESS) moves the orders of @OutTradeNo from 待付款 to 待发货 once, recording
--- @TradeNo as PayCode and the deal time: 100. Nothing changed (repeat notification, or a trade
+-- @TradeNo as PayCode and the deal time, and takes their stock: 100. Nothing changed (repeat notification, or a trade
 -- status that is not a success): 0. Unknown order number: -1; an order no longer awaiting
 -- payment that this trade did not pay: -2.
 -- ---------------------------------------------------------------------------------------------
@@ -2045,6 +2056,11 @@ proc: BEGIN
     INSERT INTO O2O_Mall_OrderStatusDetail (OrderID, OrderStatus, Abstract, CreateDate, Remark, CreateUserID)
     SELECT o.ID, 2, '状态[待付款]-状态[待发货]', NOW(), CONCAT('支付成功，交易号：', IFNULL(TradeNo, '')), 0
       FROM O2O_Mall_Order o WHERE o.OrderNo = OutTradeNo AND o.OrderStatus = 1 AND IFNULL(o.IsCanceled, 0) = 0;
+    UPDATE O2O_Mall_Product p
+      JOIN (SELECT d.ProductID, SUM(d.`Count`) AS Cnt FROM O2O_Mall_OrderDetail d JOIN O2O_Mall_Order o ON o.ID = d.OrderID
+             WHERE o.OrderNo = OutTradeNo AND o.OrderStatus = 1 AND IFNULL(o.IsCanceled, 0) = 0 GROUP BY d.ProductID) t
+        ON t.ProductID = p.ID
+       SET p.Stock = p.Stock - t.Cnt, p.DealCount = IFNULL(p.DealCount, 0) + t.Cnt;
     UPDATE O2O_Mall_Order o
        SET o.OrderStatus = 2, o.PayCode = IFNULL(TradeNo, ''), o.DealTime = NOW(), o.ActualChargeSum = o.ChargeSum
      WHERE o.OrderNo = OutTradeNo AND o.OrderStatus = 1 AND IFNULL(o.IsCanceled, 0) = 0;
@@ -2177,7 +2193,7 @@ DELIMITER ;
 -- ---------------------------------------------------------------------------------------------
 -- 8063: the owner cancels an order not yet under way: 待付款, 待确认, or cash on delivery still
 -- 待发货. Status 已取消 with a history row; the balance it used comes back (ledger 2 订单退款)
--- and, except for a reservation (Type 1, which took no stock), the stock of its lines. Code 100.
+-- and, for an order that took its stock (待发货, not a reservation), the stock of its lines. Code 100.
 -- ---------------------------------------------------------------------------------------------
 DROP PROCEDURE IF EXISTS O2O_Mall_DeleteOrder;
 DELIMITER $$
@@ -2208,7 +2224,7 @@ proc: BEGIN
     INSERT INTO O2O_Mall_OrderStatusDetail (OrderID, OrderStatus, Abstract, CreateDate, Remark, CreateUserID)
     VALUES (OrderID, 7, CONCAT('状态[', ELT(v_status, '待付款', '待发货', '', '', '', '', '', '待确认'), ']-状态[已取消]'), NOW(), '用户取消订单', 0);
     UPDATE O2O_Mall_Order o SET o.OrderStatus = 7 WHERE o.ID = OrderID;
-    IF v_type <> 1 THEN
+    IF v_status = 2 AND v_type <> 1 THEN
         UPDATE O2O_Mall_Product p JOIN O2O_Mall_OrderDetail d ON d.ProductID = p.ID
            SET p.Stock = p.Stock + d.`Count`, p.DealCount = p.DealCount - d.`Count`
          WHERE d.OrderID = OrderID AND IFNULL(d.IsCanceled, 0) = 0;

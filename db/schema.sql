@@ -4,7 +4,8 @@
 -- misspellings included (CreatUserID, Realation, Cagtegory, ObtelixServeeUrl, Contract, ...).
 -- Types follow the SqlDbType the code binds; DEFAULTs cover the columns that INSERTs leave out;
 -- non-key columns accept NULL (the code binds null entity members as NULL).
--- Plain on purpose: no foreign keys, no indexes beyond primary keys, no data.
+-- Plain on purpose: no foreign keys, no indexes beyond primary keys, no data but the one
+-- setting a job reads (the verify-code SMS text).
 -- Every table is dropped first, so loading this file again starts from empty tables.
 
 SET NAMES utf8mb4;
@@ -792,6 +793,9 @@ CREATE TABLE System_ParamValue (
   ParamValue     VARCHAR(500) NULL DEFAULT '',
   ParamValueName VARCHAR(200) NULL DEFAULT ''
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4 COLLATE=utf8mb4_general_ci;
+-- Customer.OwnerDao.GetVerifyCode formats the code into this text.
+INSERT INTO System_ParamValue (ParamTypeID, ParamValueID, ParamValue, ParamValueName)
+VALUES ('20000000', '1', '您的验证码是{0}，10分钟内有效。', '短信验证码');
 
 DROP TABLE IF EXISTS System_Users;
 CREATE TABLE System_Users (

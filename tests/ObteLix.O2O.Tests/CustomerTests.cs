@@ -12,13 +12,9 @@ namespace ObteLix.O2O.Tests
     public class CustomerTests
     {
         private readonly OwnerDao dao = new OwnerDao();
-        // a code asked for as the app does, read from the SMS that was sent
+        // a code asked for as the app does, read from the SMS that was sent with the shipped text
         private string SendCode(string phone, byte type)
         {
-            if (Int(Cell("SELECT COUNT(1) FROM System_ParamValue WHERE ParamTypeID = '20000000' AND ParamValueID = '1'")) == 0)
-            {
-                TestDb.Insert("INSERT INTO System_ParamValue(ParamTypeID, ParamValueID, ParamValue, ParamValueName) VALUES ('20000000', '1', '您的验证码是{0}，10分钟内有效。', '短信验证码')");
-            }
             dao.GetVerifyCode(new OwnerQueryBase { MobilePhone = phone, Type = type });
             string template = Convert.ToString(Cell("SELECT ParamValue FROM System_ParamValue WHERE ParamTypeID = '20000000' AND ParamValueID = '1' LIMIT 1"));
             string sms = Convert.ToString(Cell("SELECT Message FROM System_SmsLog WHERE Mobile = @p0 ORDER BY ID DESC LIMIT 1", phone));
@@ -318,10 +314,11 @@ namespace ObteLix.O2O.Tests
             int total;
             DataTable page = dao.GetOwnerAddressList(new O2OQueryEntity { OwnerID = ownerId, PageIndex = 0, PageSize = 1 }, out total);
             Assert.Equal(2, total);
-            Assert.Equal(first, Int(page.Rows.Cast<DataRow>().Single()["AddressID"]));
+            Assert.Equal(new object[] { first, "1幢101" }, new[] { Int(page.Rows[0]["AddressID"]), page.Rows[0]["Address"] });
             Assert.Equal(p1, precinctOf());
+            // the address is the house name, which already holds the whole address
             DataRow detail = dao.GetOwnerAddressDetail(new AddressQueryBase { AddressID = second }).Rows[0];
-            Assert.Equal(new object[] { "2幢202", "未认证", p2 }, new[] { detail["HouseName"], detail["StatusName"], Int(detail["PrecinctID"]) });
+            Assert.Equal(new object[] { "2幢202", "未认证", p2 }, new[] { detail["Address"], detail["StatusName"], Int(detail["PrecinctID"]) });
 
             dao.ModifyOwnerAddress(new AddressQueryBase { OwnerID = ownerId, AddressID = second, HouseID = 82 });
             page = dao.GetOwnerAddressList(new O2OQueryEntity { OwnerID = ownerId, PageIndex = 1, PageSize = 1 }, out total);

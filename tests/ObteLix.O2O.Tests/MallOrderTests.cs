@@ -125,8 +125,7 @@ namespace ObteLix.O2O.Tests
             Assert.Equal(15m, Convert.ToDecimal(row["ChargeSum"]));
             Assert.Equal(20m, Convert.ToDecimal(row["UseBalance"]));
             Assert.Equal("张三", row["OrderContactName"]);
-            Assert.Equal(new[] { 3, 7 }, new[] { Stock(p1), Stock(p2) });
-            Assert.Equal(5, Count("SELECT SUM(DealCount) FROM O2O_Mall_Product WHERE ID IN (@p0, @p1)", p1, p2));
+            Assert.Equal(new[] { 5, 10 }, new[] { Stock(p1), Stock(p2) });
             Assert.Equal(30m, Balance(owner));
             DataRow ledger = TestDb.Table("SELECT * FROM O2O_Customer_Process_Record WHERE OwnerID = @p0", owner).Rows.Cast<DataRow>().Single();
             Assert.Equal(new[] { -20m, 50m, 30m }, new[] { "ProcessNum", "ProcessOriginNum", "ProcessAfterNum" }.Select(c => Convert.ToDecimal(ledger[c])));
@@ -144,6 +143,8 @@ namespace ObteLix.O2O.Tests
             Assert.Equal(0, dao.OrderCharge(OrderNo(order), tradeNo, "TRADE_SUCCESS"));
             Assert.Equal(2, Status(order));
             Assert.Equal(tradeNo, Cell("SELECT PayCode FROM O2O_Mall_Order WHERE ID = @p0", order));
+            Assert.Equal(new[] { 3, 7 }, new[] { Stock(p1), Stock(p2) });
+            Assert.Equal(5, Count("SELECT SUM(DealCount) FROM O2O_Mall_Product WHERE ID IN (@p0, @p1)", p1, p2));
 
             int total;
             DataTable list = dao.Dao8061(new QueryCode8061 { OwnerID = owner, OrderStatus = "2", PageIndex = 0, PageSize = 10 }, out total);
@@ -186,6 +187,8 @@ namespace ObteLix.O2O.Tests
 
             int other = NewShop();
             Assert.Equal("该商品不存在或已下架！", Refusal(() => dao.Dao8083(new QueryCode8083 { OwnerID = owner, ProductID = (int)product, ShopID = other })));
+            TestDb.Scalar("UPDATE O2O_Mall_Product SET Stock = 0 WHERE ID = @p0", product);
+            Assert.Contains("库存不足", Refusal(() => dao.Dao8083(new QueryCode8083 { OwnerID = owner, ProductID = (int)product, ShopID = shop })));
         }
 
         [Fact]
@@ -203,8 +206,24 @@ namespace ObteLix.O2O.Tests
 
             Assert.Equal(1, Status(order));
             Assert.Equal(16m, Convert.ToDecimal(Cell("SELECT ChargeSum FROM O2O_Mall_Order WHERE ID = @p0", order)));
+            Assert.Equal(1, Stock(product));
+            Assert.Equal(100, dao.OrderCharge(OrderNo(order), TestDb.Unique("T"), "TRADE_SUCCESS"));
             Assert.Equal(0, Stock(product));
             Assert.Contains("库存不足", Refusal(() => dao.Dao8106(query)));
+        }
+
+        [Fact]
+        public void AdminCancel_OfAnUnpaidOrder_LeavesTheStock()
+        {
+            int shop = NewShop();
+            long product = NewProduct(shop, 12m, 3);
+            int owner = NewOwner(0m);
+            long order = Convert.ToInt64(dao.Dao8106(new QueryCode8106 { OwnerID = owner, ProductID = (int)product }).Rows[0]["OrderID"]);
+
+            Assert.Equal(100, new OrderService().ChangeStatus(order, OrderStatus.已取消, 1, "").Code);
+
+            Assert.Equal(7, Status(order));
+            Assert.Equal(3, Stock(product));
         }
 
         // ---- J2 pay parameters for the app ----
@@ -266,6 +285,7 @@ namespace ObteLix.O2O.Tests
             int owner = NewOwner(40m);
             long order = PlaceOne(owner, shop, product, 2, 15m);
             Assert.Equal(100, dao.OrderCharge(OrderNo(order), TestDb.Unique("T"), "TRADE_SUCCESS"));
+            Assert.Equal(3, Stock(product));
             dao.OrderHandle(new QueryCode8072 { OrderID = order, Remark = "质量问题", Action = 5 });
             Assert.Equal(5, Status(order));
             Assert.Equal(25m, Balance(owner));
@@ -273,6 +293,7 @@ namespace ObteLix.O2O.Tests
             new OrderService().ChangeStatus(order, OrderStatus.已退款, 1, "同意退款");
 
             Assert.Equal(6, Status(order));
+            Assert.Equal(5, Stock(product));
             Assert.Equal(40m, Balance(owner));
             Assert.Equal(1, Count("SELECT COUNT(1) FROM O2O_Customer_Process_Record WHERE OwnerID = @p0 AND ProcessType = 2 AND ProcessNum = 15", owner));
             Assert.Equal(1000, new OrderDao().RecoverUserBalance(0, order).Code);
@@ -358,7 +379,8 @@ namespace ObteLix.O2O.Tests
         {
             int shop = NewShop();
             int owner = NewOwner(30m);
-            long order = PlaceOne(owner, shop, NewProduct(shop, 20m, 5), 1, 15m);
+            long product = NewProduct(shop, 20m, 5);
+            long order = PlaceOne(owner, shop, product, 1, 15m);
             Assert.Equal(15m, Balance(owner));
 
             dao.Dao8084(new QueryCode8084 { OwnerID = owner, OrderID = (int)order, PayType = 4, UseBalance = 5m, ChargeSum = 15m });
@@ -369,8 +391,16 @@ namespace ObteLix.O2O.Tests
             dao.Dao8084(new QueryCode8084 { OwnerID = owner, OrderID = (int)order, UseBalance = 20m });
             Assert.Equal(2, Status(order));
             Assert.Equal(10m, Balance(owner));
+            Assert.Equal(4, Stock(product));
             Assert.Equal("该订单不是待付款订单，不能修改！", Refusal(() => dao.Dao8084(new QueryCode8084 { OwnerID = owner, OrderID = (int)order, UseBalance = 0m })));
             Assert.Equal(10m, Balance(owner));
+
+            // an owner below zero may still change an order that takes no more balance
+            int indebted = NewOwner(-5m);
+            long unpaid = PlaceOne(indebted, shop, product, 1, 0m);
+            dao.Dao8084(new QueryCode8084 { OwnerID = indebted, OrderID = (int)unpaid, PayType = 4, UseBalance = 0m });
+            Assert.Equal(4, Count("SELECT PayType FROM O2O_Mall_Order WHERE ID = @p0", unpaid));
+            Assert.Equal("余额不足！", Refusal(() => dao.Dao8084(new QueryCode8084 { OwnerID = indebted, OrderID = (int)unpaid, UseBalance = 1m })));
         }
 
         [Fact]
@@ -379,9 +409,12 @@ namespace ObteLix.O2O.Tests
             int shop = NewShop();
             long product = NewProduct(shop, 10m, 5);
             int owner = NewOwner(20m);
-            long order = PlaceOne(owner, shop, product, 2, 8m);
+            long unpaid = PlaceOne(owner, shop, product, 1, 0m);
+            long order = PlaceOne(owner, shop, product, 2, 8m, payMold: 1);
             Assert.Equal(3, Stock(product));
 
+            // only the stock that an order took comes back: the cash-on-delivery order's
+            dao.Dao8063(new QueryCode8063 { OrderID = unpaid });
             dao.Dao8063(new QueryCode8063 { OrderID = order });
 
             Assert.Equal(7, Status(order));
@@ -392,10 +425,10 @@ namespace ObteLix.O2O.Tests
 
             int total;
             dao.Dao8061(new QueryCode8061 { OwnerID = owner, OrderStatus = "", PageIndex = 0, PageSize = 10 }, out total);
-            Assert.Equal(1, total);
+            Assert.Equal(2, total);
             dao.Dao8066(new QueryCode8066 { OrderID = order });
             dao.Dao8061(new QueryCode8061 { OwnerID = owner, OrderStatus = "", PageIndex = 0, PageSize = 10 }, out total);
-            Assert.Equal(0, total);
+            Assert.Equal(1, total);
         }
 
         [Fact]
