@@ -1850,8 +1850,8 @@ DELIMITER ;
 
 -- ---------------------------------------------------------------------------------------------
 -- 8106: direct order of one product (count 1) with delivery data: 待付款 at the product price
--- plus the delivery fee; stock is checked, taken when paid. Pay type and balance are chosen later (8084).
--- Row (OrderID, OrderNo); 100.
+-- plus the delivery fee; stock is checked, taken when paid. Pay type and balance are chosen
+-- later (8084). Row (OrderID, OrderNo); 100.
 -- ---------------------------------------------------------------------------------------------
 DROP PROCEDURE IF EXISTS O2O_Mall_AddOrderForType2;
 DELIMITER $$
@@ -2024,9 +2024,9 @@ DELIMITER ;
 -- Payment notification (MallAPIDao.OrderCharge, code returned raw to the notify page).
 -- A successful trade (@TradeStatus TRADE_SUCCESS / TRADE_FINISHED, cut to 10 characters, or
 -- WeChat's SUCCESS) moves the orders of @OutTradeNo from 待付款 to 待发货 once, recording
--- @TradeNo as PayCode and the deal time, and takes their stock: 100. Nothing changed (repeat notification, or a trade
--- status that is not a success): 0. Unknown order number: -1; an order no longer awaiting
--- payment that this trade did not pay: -2.
+-- @TradeNo as PayCode and the deal time, and takes their stock: 100. Nothing changed (repeat
+-- notification, or a trade status that is not a success): 0. Unknown order number: -1; an order
+-- no longer awaiting payment that this trade did not pay: -2.
 -- ---------------------------------------------------------------------------------------------
 DROP PROCEDURE IF EXISTS O2O_Mall_OrderPayCharge;
 DELIMITER $$
