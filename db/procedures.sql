@@ -2410,9 +2410,9 @@ DELIMITER ;
 -- 8071: what the app needs to pay property fees through the property company's server for the
 -- owner's verified house (O2O_Customer_OwnerAddress Status 1, preferring the owner's current
 -- precinct): Url (the pay configuration's ObtelixServeeUrl), the company's ServerAddress, the
--- precinct's short name, MD5Key and NWPartner from the Wygl_System_PayConfig row of the precinct
--- (else of its company), the house's short name and the customer's name; RequestData is those
--- values as JSON and Sign = MD5(RequestData + MD5Key). Code 100.
+-- precinct's short name and NWPartner from the Wygl_System_PayConfig row of the precinct (else of
+-- its company), the house's short name and the customer's name; RequestData is those values as
+-- JSON and Sign = MD5(RequestData + MD5Key). The MD5Key itself stays here. Code 100.
 -- ---------------------------------------------------------------------------------------------
 DROP PROCEDURE IF EXISTS O2O_System_GetWappayInfo;
 DELIMITER $$
@@ -2459,7 +2459,7 @@ proc: BEGIN
       INTO v_data FROM Wygl_System_PayConfig pc WHERE pc.ID = v_config;
     SELECT IFNULL(pc.ObtelixServeeUrl, '') AS Url, v_server AS ServerAddress,
            IFNULL(pc.PrecinctShortName, '') AS PrecinctShortName, v_houseShort AS HouseShortName,
-           IFNULL(pc.MD5Key, '') AS MD5Key, IFNULL(pc.NWPartner, '') AS NWPartner, v_name AS CustomerName,
+           IFNULL(pc.NWPartner, '') AS NWPartner, v_name AS CustomerName,
            v_data AS RequestData, MD5(CONCAT(v_data, IFNULL(pc.MD5Key, ''))) AS Sign
       FROM Wygl_System_PayConfig pc WHERE pc.ID = v_config;
     SET ReturnValue = 100;

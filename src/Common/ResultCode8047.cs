@@ -62,7 +62,7 @@ namespace ObteLix.O2O.Common
         /// <summary>
         /// 商品简介
         /// </summary>
-        private decimal _abstract;
+        private String _abstract;
         /// <summary>
         /// 评论数量
         /// </summary>
@@ -170,7 +170,7 @@ namespace ObteLix.O2O.Common
         /// <summary>
         /// 商品简介
         /// </summary>
-        public decimal Abstract { get { return this._abstract; } set { this._abstract = value; } }
+        public String Abstract { get { return this._abstract; } set { this._abstract = value; } }
 
         /// <summary>
         /// 评论数量

@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.IO;
 using System.Net;
 using System.Security.Cryptography;
@@ -20,7 +21,7 @@ namespace ObteLix.O2O.Common
         public string NWGUID = "201109090001";
         public int NWVersion = 1;
         public string NWExID = "2015";
-        public string Key = "01234567890123456789012345678901"; //32位密钥   密钥背服务器存到省操作系统中  和客户端密钥保持一致
+        public string Key = ConfigurationManager.AppSettings["ServerPostKey"]; //32位密钥，取自配置 ServerPostKey，和服务器端密钥保持一致
 
         public ServerPost(string url)
         {

@@ -13,6 +13,7 @@
 
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -30,8 +31,8 @@ namespace PropertyServer
     /// </summary>
     public sealed class PropertyServerHost : IDisposable
     {
-        // The same 32-character key as ServerPost.Key.
-        private const string Key = "01234567890123456789012345678901";
+        // The same 32-character key as ServerPost.Key: the host's app setting ServerPostKey.
+        private static readonly string Key = ConfigurationManager.AppSettings["ServerPostKey"];
         private const string DataFileName = "houses.json";
         private const string PagePath = "/newseeserver.aspx";
 

@@ -47,6 +47,9 @@ namespace ObteLix.O2O.Tests
             Assert.True(row.IsBind);
             Assert.Equal(Col("O2O_Mall_ShopCategory", "TypeName", category), row.ShopCategoryName);
             Assert.Equal(Col("O2O_Property_Precinct", "PrecinctName", precinct), row.PrecinctNames);
+            string unlinkedName = TestDb.Unique("unlinked");
+            int unlinked = Shop(unlinkedName);
+            Assert.Equal(unlinked, Assert.Single(svc.GetList(new ShopQuery(Admin()) { PrecinctID = precinct, IsBind = false, KeyWord = unlinkedName })).ID);
             var badSort = new ShopQuery(Admin()) { Pager = new Pager(1, 20, "ID;DROP") };
             Assert.Throws<ArgumentException>(() => svc.GetList(badSort));
         }
@@ -68,7 +71,6 @@ namespace ObteLix.O2O.Tests
             Assert.NotNull(got.WxPayConfig);
             Assert.NotNull(svc.Get((int)other.ID).PayConfig);
 
-            got.PayConfig = new PayConfigEntity();
             got.WxPayConfig.Partner = null;
             Ok(svc.Save(got));
             Assert.Equal(0L, Count("SELECT COUNT(*) FROM Wygl_System_PayConfig WHERE ShopID=@p0", shop.ID));
@@ -125,7 +127,7 @@ namespace ObteLix.O2O.Tests
             };
             long first = save(alipay, "s1", "sent");
             PayConfigEntity stored = svc.Get((int)first);
-            Assert.Equal("123456|0001|01", stored.MD5Key + "|" + stored.SignType + "|" + stored.NWPartner);
+            Assert.Equal("123456|0001|01|https://o2o.test/web/callBack.html", stored.MD5Key + "|" + stored.SignType + "|" + stored.NWPartner + "|" + stored.CallBackUrl);
             Assert.Equal(first, save(alipay, "s2", "other"));
             long wx = save(weixin, "w", "k1");
             Assert.Equal(wx, save(weixin, "w", "k2"));
@@ -351,8 +353,11 @@ namespace ObteLix.O2O.Tests
             Ok(svc.ChangeStatus(cod, OrderStatus.已取消, Operator, ""));
             Assert.Equal("7/1", Stock(product));
 
-            long pending = Order(shop, 0, OrderStatus.待确认, PayMold.未选择支付方式);
+            long pending = Order(shop, Owner(1, 0, out string token), OrderStatus.待确认, PayMold.未选择支付方式);
             Ok(svc.ChangeStatus(pending, OrderStatus.待发货, Operator, ""));
+            DataRow push = Assert.Single(TestDb.Table("SELECT Title,Text FROM System_MobileMsgPush WHERE PushClientID=@p0", token).Rows.Cast<DataRow>());
+            Assert.Equal("订单确认通知", push["Title"]);
+            Assert.Contains("已确认，", (string)push["Text"]);
             Assert.Equal("订单状态无法从待发货改为待付款！", svc.ChangeStatus(pending, OrderStatus.待付款, Operator, "").Summary);
 
             long cancelled = Order(shop, 0, OrderStatus.待付款, PayMold.在线支付);

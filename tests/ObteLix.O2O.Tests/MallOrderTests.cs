@@ -252,6 +252,7 @@ namespace ObteLix.O2O.Tests
             Assert.Equal("http://127.0.0.1:9/newseeserver.aspx", info["Url"]);
             Assert.Equal(new[] { "XQ", "1-101", "李四", "01" }, new[] { "PrecinctShortName", "HouseShortName", "CustomerName", "NWPartner" }.Select(c => info[c].ToString()));
             Assert.Equal(Cell("SELECT MD5(CONCAT(@p0, 'k123'))", info["RequestData"]), info["Sign"]);
+            Assert.False(info.Table.Columns.Contains("MD5Key"));
         }
 
         [Fact]

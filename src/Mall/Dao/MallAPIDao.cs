@@ -128,7 +128,12 @@ namespace ObteLix.O2O.Mall.Dao
                 _Param_Comment.addParameter("@ProductID", SqlDbType.BigInt, 0, queryEntity.TargetID);
                 _Param_Comment.addParameter("@OrderID", SqlDbType.BigInt, 0, queryEntity.OrderID);
                 _Param_Comment.addParameter("@IsCommented", SqlDbType.Int, 0, 1);
-                DataSource.RunProc("O2O_Mall_UpdateOrderDetail", _Param_Comment, new DataTable());
+                DataTable commented = new DataTable();
+                ReturnCode rcComment = DataSource.RunProc("O2O_Mall_UpdateOrderDetail", _Param_Comment, commented);
+                if (rcComment.Code < 0)
+                {
+                    throw new Exception(commented.Rows.Count > 0 ? PublicFuction.CNullToStr(commented.Rows[0][0]) : string.Empty);
+                }
             }
 
             return result;

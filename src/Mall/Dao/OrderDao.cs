@@ -186,6 +186,11 @@ SELECT COUNT(1) FROM O2O_Mall_Order a WHERE 1 = 1 {0}";
             ps.addParameter("@PayMold", SqlDbType.BigInt, 8, entity.PayMold);
             ps.addParameter("@ID", SqlDbType.BigInt, 8, entity.ID);
             ReturnCode ret = DataSource.Execute(sqlText, ps);
+            // A failed order update is returned as it is, and the detail prices are left alone.
+            if (ret.Code < 0)
+            {
+                return ret;
+            }
 
             #region  把订单内容价格更新一下
 
@@ -196,8 +201,6 @@ SELECT COUNT(1) FROM O2O_Mall_Order a WHERE 1 = 1 {0}";
             ps = new ParameterList();
             ps.addParameter("@ProcessPrice", SqlDbType.Decimal, 18, ProcessPrice);
             ps.addParameter("@ID", SqlDbType.BigInt, 8, entity.ID);
-            // ret now holds the detail update's result, so a failure of the first update does not
-            // show in the return value.
             ret = DataSource.Execute(sqlTextupdateprice, ps);
             #endregion
 

@@ -35,9 +35,7 @@ namespace ObteLix.O2O.Mall.Dao
         /// <returns></returns>
         public bool ExistsProdcut()
         {
-            // The query reads O2O_Property_NoticeCategory, not this class's desktop category
-            // table, so the result reflects notice categories.
-            string sql = "SELECT 1 WHERE EXISTS(SELECT 1 FROM O2O_Property_NoticeCategory )";
+            string sql = "SELECT 1 WHERE EXISTS(SELECT 1 FROM O2O_System_PrecinctDesktopCategory )";
             var ps = new ParameterList();
             var dt = new DataTable();
             DataSource.Query(sql, ps, dt);

@@ -84,7 +84,7 @@ WHERE ID = @ID";
             pl.addParameter("@UpdateUserID", SqlDbType.Int, 4, entity.UpdateUserID);
             pl.addParameter("@UpdateTime", SqlDbType.DateTime, 0, entity.UpdateTime);
             pl.addParameter("@ID", SqlDbType.Int, 4, entity.ID);
-            pl.addParameter("@PicID", SqlDbType.Int, 4, entity.PicID);
+            pl.addParameter("@PicID", SqlDbType.BigInt, 8, entity.PicID);
             ReturnCode returnCode = DataSource.Execute(sql, pl);
             return returnCode;
         }

@@ -215,7 +215,7 @@ ELSE
             {
                 if (query.IsBind != null)
                 {
-                    where += " AND b.CheckStatus = @IsBind";
+                    where += " AND ISNULL(b.CheckStatus,0) = @IsBind";
                     pl.addParameter("@IsBind", SqlDbType.Int, 4, query.IsBind.Value);
                 }
             }

@@ -210,8 +210,7 @@ namespace ObteLix.O2O.Mall.Service
         }
 
         /// <summary>
-        /// For a status with no case here, such as awaiting shipment, the title stays empty and the
-        /// content keeps the literal {0} placeholder.
+        /// Builds the owner's notice for each status that CanChange allows.
         /// </summary>
         private MessageEntity GetChangeMessage(OrderEntity entity, OrderStatus newStatus)
         {
@@ -222,6 +221,11 @@ namespace ObteLix.O2O.Mall.Service
 
             switch (newStatus)
             {
+                case OrderStatus.待付款:
+                case OrderStatus.待发货:
+                    title = "订单确认通知";
+                    content = string.Format(content, "已确认");
+                    break;
                 case OrderStatus.已发货:
                     title = "订单发货通知";
                     content = string.Format(content, "已发货");

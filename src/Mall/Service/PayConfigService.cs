@@ -77,15 +77,15 @@ namespace ObteLix.O2O.Mall.Service
                 string serverAddress = ConfigurationSettings.AppSettings["ServerAddress"];
 
                 entity.NotifyUrl = serverAddress + "O2OAsynNotify.aspx";
-                entity.CallBackUrl = "http://127.0.0.1:22641/ObteLix.WebApp/web/callBack.html";
-                entity.MerchantUrl = "http://127.0.0.1:22641/ObteLix.WebApp/web/callBack.html";
+                entity.CallBackUrl = serverAddress + "web/callBack.html";
+                entity.MerchantUrl = serverAddress + "web/callBack.html";
                 entity.NWPartner = "01";
                 entity.ObtelixServeeUrl = serverAddress + "newseeserver.aspx";
 
                 //微信支付不用改密钥
                 if (entity.PayType != (int)PayType.WeiXin)
                 {
-                    entity.MD5Key = "123456";
+                    entity.MD5Key = ConfigurationSettings.AppSettings["PayMD5Key"];
                 }
 
                 entity.SignType = "0001";

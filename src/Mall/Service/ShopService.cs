@@ -71,12 +71,12 @@ namespace ObteLix.O2O.Mall.Service
             {
                 //目前暂定：一种支付方式只能有一种支付配置
                 //支付宝
-                PayConfigEntity payConfig = entity.PayConfig;
+                PayConfigEntity payConfig = entity.PayConfig ?? new PayConfigEntity();
                 payConfig.PayType = (int)PayType.支付宝;
                 payConfig.ShopID = entity.ID;
 
-                // All five Alipay fields must be filled in to save; if any one is empty the stored
-                // Alipay configuration is deleted.
+                // All five Alipay fields must be filled in to save; if any one is empty, or there is
+                // no Alipay configuration, the stored one is deleted.
                 if (!String.IsNullOrEmpty(payConfig.SellerEmail)
                     && !String.IsNullOrEmpty(payConfig.Partner)
                     && !String.IsNullOrEmpty(payConfig.AlipayKey)
@@ -92,12 +92,12 @@ namespace ObteLix.O2O.Mall.Service
 
                 //wxpayConfig  微信
                 //自定义二维码（扫码支付模式一）需要appid secret partnerkey
-                PayConfigEntity wxpayConfig = entity.WxPayConfig;
+                PayConfigEntity wxpayConfig = entity.WxPayConfig ?? new PayConfigEntity();
                 wxpayConfig.PayType = (int)PayType.WeiXin;
                 wxpayConfig.ShopID = entity.ID;
 
-                // The WeChat result overwrites the Alipay result, so a failed Alipay save is not
-                // reported when the WeChat step succeeds.
+                // A failed Alipay step is still reported when the WeChat step succeeds.
+                ReturnCode alipayCode = rcode;
                 if (!String.IsNullOrEmpty(wxpayConfig.SellerEmail)
                     && !String.IsNullOrEmpty(wxpayConfig.Partner)
                     && !String.IsNullOrEmpty(wxpayConfig.MD5Key))
@@ -107,6 +107,10 @@ namespace ObteLix.O2O.Mall.Service
                 else
                 {
                     rcode = new PayConfigService().Delete(wxpayConfig);
+                }
+                if (alipayCode.Code < 0)
+                {
+                    rcode = alipayCode;
                 }
             }
 
