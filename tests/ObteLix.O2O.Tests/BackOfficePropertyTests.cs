@@ -69,7 +69,7 @@ namespace ObteLix.O2O.Tests
             Assert.Equal(company.CompanyName, stored.CompanyName);
             Assert.Equal("13900000000", stored.ContractPhone);
             Assert.Equal("张三", stored.Contract);
-            NSList<CompanyEntity> list = service.GetList(new QueryBase(role) { KeyWord = company.CompanyName });
+            NSList<CompanyEntity> list = service.GetList(new QueryBase(role) { KeyWord = company.CompanyName, Pager = new Pager(1, 20, "a.ID") });
             Assert.Equal(company.ID, Assert.Single(list).ID);
             Assert.Equal(1, list.RecodeCount);
 
@@ -101,7 +101,7 @@ namespace ObteLix.O2O.Tests
             Assert.Equal(TestDb.Scalar("SELECT CompanyName FROM O2O_Property_Company WHERE ID = @p0", companyId), stored.CompanyName);
 
             NewPrecinct(companyId, status: (int)PrecinctStatus.待开通);
-            NSList<PrecinctEntity> open = service.GetList(new PrecinctQuery(role) { CompanyID = companyId, Status = PrecinctStatus.开通中 });
+            NSList<PrecinctEntity> open = service.GetList(new PrecinctQuery(role) { CompanyID = companyId, Status = PrecinctStatus.开通中, Pager = new Pager(1, 20, "a.ID") });
             Assert.Equal(precinct.ID, Assert.Single(open).ID);
             Assert.Equal(1, open.RecodeCount);
 
@@ -117,7 +117,7 @@ namespace ObteLix.O2O.Tests
         }
 
         [Fact]
-        public void J12_MerchandisingUpsertsFlagsAndTogglesDiscounts()
+        public void J12_MerchandisingUpsertsFlagsAndSetsDiscounts()
         {
             AccountRole role = SignInAdmin();
             int precinctId = NewPrecinct(NewCompany());
@@ -146,10 +146,11 @@ namespace ObteLix.O2O.Tests
             Assert.Equal(100, service.ChangeCagtegoryHot(precinctId, category.ToString(), false).Code);
             Assert.Equal(a + ":0", Flags("SELECT ShopID, IsHot FROM O2O_Mall_ShopCustomCagtegoryPopularShow WHERE PrecinctID = @p0", precinctId));
 
-            // A discount toggles, whatever the flag says.
+            // A discount is set on or off as the flag says, whatever it was.
             Assert.Equal(100, service.ChangeProductDiscount(precinctId, a + "," + b, true).Code);
             Assert.Equal(100, service.ChangeProductDiscount(precinctId, b.ToString(), true).Code);
-            Assert.Equal(a.ToString(), string.Join(",", Column("SELECT ProductID FROM O2O_Mall_DiscountProduct WHERE PrecinctID = @p0", precinctId)));
+            Assert.Equal(100, service.ChangeProductDiscount(precinctId, a.ToString(), false).Code);
+            Assert.Equal(b.ToString(), string.Join(",", Column("SELECT ProductID FROM O2O_Mall_DiscountProduct WHERE PrecinctID = @p0", precinctId)));
         }
 
         [Fact]
@@ -212,6 +213,7 @@ namespace ObteLix.O2O.Tests
             var precincts = new PrecinctAccountService();
             Assert.Equal(100, precincts.Save(precinctId, u1 + ",x," + u2).Code);
             Assert.Equal(100, precincts.Save(precinctId, u1.ToString()).Code);
+            Assert.Equal(100, precincts.Save(precinctId, "").Code);
             NSList<PrecinctAccountEntity> precinctStaff = precincts.GetList(new QueryBase(role) { PrecinctID = precinctId });
             Assert.Equal(new[] { first, second }, precinctStaff.Select(s => s.Account).OrderBy(s => s).ToArray());
             Assert.Equal(2, precinctStaff.RecodeCount);
@@ -222,6 +224,7 @@ namespace ObteLix.O2O.Tests
             var shops = new ShopAccountService();
             Assert.Equal(100, shops.Save(shopId, u1 + "," + u2).Code);
             Assert.Equal(100, shops.Save(shopId, u1.ToString()).Code);
+            Assert.Equal(100, shops.Save(shopId, "").Code);
             NSList<ShopAccountEntity> shopStaff = shops.GetList(new QueryBase(role) { ShopID = shopId });
             Assert.Equal(new[] { first, second }, shopStaff.Select(s => s.Account).OrderBy(s => s).ToArray());
             Assert.Equal("0:" + companyId + ",3:0", Flags("SELECT Category, CompanyID FROM O2O_Property_Account WHERE Account = @p0 ORDER BY Category", first));
@@ -251,18 +254,15 @@ namespace ObteLix.O2O.Tests
             Assert.Equal(100, service.Save(products).Code);
             Assert.Equal("13", string.Join(",", Column("SELECT ProductID FROM O2O_Mall_PrecinctDesktopProducts WHERE PrecinctDesktopID = @p0", products.ID)));
 
-            var shopsTile = new DesktopEntity { PrecinctID = template, Category = Rule.店铺, TKey = "店铺", TValue = "5,7,9", IsHome = 0, OrderID = 2, SectionKey = section };
+            var shopsTile = new DesktopEntity { PrecinctID = template, Category = Rule.店铺, TKey = "店铺", TValue = "5,7,17", IsHome = 0, OrderID = 2, SectionKey = section };
             Assert.Equal(100, service.Save(shopsTile).Code);
-            NSList<DesktopEntity> tiles = service.GetList(new DesktopQuery(role) { PrecinctID = template, Pager = new Pager(1, 20, "OrderID") });
+            NSList<DesktopEntity> tiles = service.GetList(new DesktopQuery(role) { PrecinctID = template, Pager = new Pager(1, 20, "a.OrderID") });
             Assert.Equal(new[] { "精选", "店铺" }, tiles.Select(t => t.TKey).ToArray());
             Assert.Equal(2, tiles.RecodeCount);
             Assert.Equal(Rule.商品多选, Assert.Single(service.GetList(new DesktopQuery(role) { PrecinctID = template, IsHome = true })).Category);
 
             Assert.Equal(100, service.DeleteProducts("7", shopsTile.ID.ToString()).Code);
-            string left = service.Get((int)shopsTile.ID).TValue;
-            Assert.DoesNotContain("7", left);
-            Assert.Contains("5", left);
-            Assert.Contains("9", left);
+            Assert.Equal("5,17", service.Get((int)shopsTile.ID).TValue);
 
             Assert.Equal(100, service.Import(target, template).Code);
             Assert.Equal(new[] { "店铺", "精选" }, service.GetList(new DesktopQuery(role) { PrecinctID = target }).Select(t => t.TKey).OrderBy(k => k).ToArray());
@@ -294,7 +294,7 @@ namespace ObteLix.O2O.Tests
             Assert.Equal("{\"ID\":\"" + notice.ID + "\",\"Name\":\"" + notice.Title + "\"}", stored.RuleValue);
             Assert.Equal(1, Pushes(device));
             Assert.Contains("\"RuleValue\":{\"ID\":" + notice.ID + ",", LastPush(device));
-            NoticeQuery query = new NoticeQuery(role) { KeyWord = notice.Title, CategoryKey = categoryKey, Status = true, SendType = NoticeSendType.资讯 };
+            NoticeQuery query = new NoticeQuery(role) { KeyWord = notice.Title, CategoryKey = categoryKey, Status = true, SendType = NoticeSendType.资讯, Pager = new Pager(1, 20, "a.PublishTime") };
             Assert.Equal(notice.ID, Assert.Single(service.GetList(query)).ID);
 
             // Other rule categories lose their content; several products are linked.

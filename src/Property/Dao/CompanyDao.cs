@@ -166,7 +166,7 @@ WHERE 1 = 1
             }
 
             sql += @"
-ORDER BY {1}
+ORDER BY t._index
 SELECT COUNT(1) FROM O2O_Property_Company a WHERE 1 = 1 {0}";
 
             sql = string.Format(sql, sqlParam, query.Pager.OrderBy);

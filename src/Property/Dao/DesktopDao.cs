@@ -144,7 +144,7 @@ WHERE ID = @ID";
             parameter.addParameter("@ID", SqlDbType.Int, 4, entity.ID);
 
             ReturnCode rc = DataSource.Execute(sql, parameter);
-            if (entity.Category == RuleCategory.商品多选 && entity.TValue != "")
+            if (rc.Code == 100 && entity.Category == RuleCategory.商品多选 && entity.TValue != "")
             {
                 List<DeskTopTvalueEntity> desktopvalue = new List<DeskTopTvalueEntity>();
                 desktopvalue = JsonConvert.DeserializeObject<List<DeskTopTvalueEntity>>(entity.TValue);
@@ -207,7 +207,7 @@ SELECT t.*,b.UserName AS CreateUserName ,(select SectionName from O2O_System_Pre
 ) t
 LEFT JOIN System_Users b ON t.CreateUserID = b.UserID
 WHERE t._index BETWEEN {1} AND {2}
-ORDER BY {3}
+ORDER BY t._index
 SELECT COUNT(1) FROM O2O_System_PrecinctDesktop a WHERE 1 = 1 {0}";
             // The order expression is spliced into SQL text, so it passes CheckOrderBy first; the
             // count query reuses the same filter with no paging.
@@ -249,10 +249,11 @@ SELECT COUNT(1) FROM O2O_System_PrecinctDesktop a WHERE 1 = 1 {0}";
             {
                 for (int i = 0; i < id.Length && id[i] != ""; i++)
                 {
+                    // The list is padded with commas so only the whole id goes; the padding is then cut off.
                     sql = @"
             UPDATE O2O_System_PrecinctDesktop 
             SET 
-                TValue = replace(TValue+',',@TValue,'')    
+                TValue = SUBSTRING(replace(','+TValue+',',','+@TValue+',',','), 2, ABS(LEN(replace(','+TValue+',',','+@TValue+',',','))-2))    
             WHERE ID = @ID";
                     ParameterList parameter = new ParameterList();
                     parameter.addParameter("@TValue", SqlDbType.NVarChar, 0, id[i]);

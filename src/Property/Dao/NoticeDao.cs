@@ -203,7 +203,7 @@ if(@IsPublish = 1)
             ReturnCode rc = DataSource.Execute(sql, parameter);
 
             //第三个分类时,插入商品
-            if (entity.RuleCategory == RuleCategory.商品多选 && entity.RuleValue != "")
+            if (rc.Code == 100 && entity.RuleCategory == RuleCategory.商品多选 && entity.RuleValue != "")
             {
                 List<NoticeRuleValueEntity> noticevalue = new List<NoticeRuleValueEntity>();
                 noticevalue = JsonConvert.DeserializeObject<List<NoticeRuleValueEntity>>(entity.RuleValue);
@@ -272,7 +272,7 @@ if(@IsPublish = 1)
             if (!query.Role.IsAdmin)
             {
                 // ToIdList keeps only integers, so the IN list holds numbers only; with no valid
-                // id it is empty.
+                // id it is NULL, which matches nothing.
                 whereString += " AND EXISTS (SELECT 1 FROM O2O_Property_PrecinctNoticeRelation WHERE NoticeID = a.ID AND	PrecinctID IN(" + ToIdList(query.Role.PrecinctIDs) + "))";
             }
             string sql = string.Format(@"
@@ -284,7 +284,7 @@ LEFT JOIN System_Users b ON t.PublishUserID = b.UserID
 LEFT JOIN System_ParamValue c ON c.ParamTypeID = 800506 AND t.Category = c.ParamValue 
 LEFT JOIN O2O_Property_NoticeCategory d ON d.CategoryKey = t.CategoryKey
 WHERE t._index BETWEEN {2} AND {3}
-ORDER BY {1}
+ORDER BY t._index
 SELECT COUNT(1) FROM O2O_Property_Notice a WHERE 1 = 1 {0}", whereString, CheckOrderBy(query.Pager.OrderBy), query.Pager.Begin, query.Pager.End);
             DataSet ds = new DataSet();
             DataSource.QueryDataSet(sql, parameter, ds);
@@ -305,7 +305,7 @@ SELECT COUNT(1) FROM O2O_Property_Notice a WHERE 1 = 1 {0}", whereString, CheckO
 
         /// <summary>
         /// Turns a comma-separated value into a clean integer list, for example "4, 9,x" becomes
-        /// "4,9"; a null gives an empty string.
+        /// "4,9"; with no integer, such as for a null, it gives "NULL".
         /// </summary>
         private static string ToIdList(object ids)
         {
@@ -318,7 +318,7 @@ SELECT COUNT(1) FROM O2O_Property_Notice a WHERE 1 = 1 {0}", whereString, CheckO
                     list.Add(value);
                 }
             }
-            return string.Join(",", list);
+            return list.Count > 0 ? string.Join(",", list) : "NULL";
         }
 
         /// <summary>
@@ -339,16 +339,15 @@ DELETE FROM O2O_Property_Notice WHERE ID = @NoticeID";
             return rc;
         }
         /// <summary>
-        /// Stores a single-item rule value as JSON text built by concatenation; quotes in
-        /// RuleValueName are not escaped, and the column parameter is limited to 200 characters.
+        /// Stores a single-item rule value as JSON text, its two strings escaped as JSON strings.
         /// </summary>
         public ReturnCode SetRuleValue(NoticeEntity entity)
         {
-            string jsonrulevalue = "{\"ID\":\"" + entity.RuleValueID + "\",\"Name\":\"" + entity.RuleValueName + "\"}";
+            string jsonrulevalue = "{\"ID\":" + JsonConvert.ToString(entity.RuleValueID) + ",\"Name\":" + JsonConvert.ToString(entity.RuleValueName) + "}";
             string sql = "UPDATE O2O_Property_Notice SET RuleValue = @RuleValue WHERE ID = @ID";
             ParameterList parameter = new ParameterList();
             parameter.addParameter("@ID", SqlDbType.Int, 4, entity.ID);
-            parameter.addParameter("@RuleValue", SqlDbType.NVarChar, 200, jsonrulevalue);
+            parameter.addParameter("@RuleValue", SqlDbType.NVarChar, 0, jsonrulevalue);
             ReturnCode rc = DataSource.Execute(sql, parameter);
             return rc;
         }

@@ -29,7 +29,7 @@ namespace ObteLix.O2O.Property.Dao
         public ReturnCode Add(int precinctid,string userids,long opuserid)
         {
             // userids goes through ToIdList, so only numeric entries reach the IN list. If no
-            // entry survives, the list is empty and SQL Server rejects "IN ()".
+            // entry survives, it reads "IN (NULL)" and adds nothing.
             string sql = @"
 DECLARE @tbAccount TABLE
 (
@@ -78,7 +78,7 @@ INSERT INTO O2O_Property_PrecinctAccountRight(PrecinctID,AccountID,CreateTime,Cr
             string sql = @"
 SELECT t.ID,t.CreateTime,t.AccountName,t.Account,b.UserName AS CreateUserName FROM
 ( 
-    SELECT a.ID,a.CreateUserID,a.CreateTime,c.UserName AS AccountName,c.Account,ROW_NUMBER() OVER (ORDER BY a.{1}) _index 
+    SELECT a.ID,a.CreateUserID,a.CreateTime,c.UserName AS AccountName,c.Account,ROW_NUMBER() OVER (ORDER BY {1}) _index 
     FROM O2O_Property_PrecinctAccountRight a
          JOIN O2O_Property_Account b ON a.AccountID = b.ID
          JOIN dbo.System_Users c ON b.Account = c.Account 
@@ -86,11 +86,11 @@ SELECT t.ID,t.CreateTime,t.AccountName,t.Account,b.UserName AS CreateUserName FR
 ) t
 Join System_Users b ON t.CreateUserID = b.UserID
 WHERE t._index BETWEEN {2} AND {3}
-ORDER BY t.{1}
+ORDER BY t._index
 SELECT COUNT(1) FROM O2O_Property_PrecinctAccountRight a WHERE 1 = 1" + sqlwhere;
             // OrderByText throws ArgumentException before any query runs when OrderBy is null or
-            // is not a plain column list.
-            sql = string.Format(sql, sqlwhere, OrderByText(query.Pager.OrderBy), query.Pager.Begin, query.Pager.End);
+            // is not a plain column list. Each column not already qualified gets the alias a.
+            sql = string.Format(sql, sqlwhere, Regex.Replace(OrderByText(query.Pager.OrderBy), @"(^|,)\s*(?=[\w\[\]]+(\s|,|$))", "$1a."), query.Pager.Begin, query.Pager.End);
             DataSet ds = new DataSet();
             DataSource.QueryDataSet(sql, param, ds);
             NSList<PrecinctAccountEntity> list = new NSList<PrecinctAccountEntity>(ds.Tables[0]) { RecodeCount = ds.Tables[1].Rows[0][0].CNullToInt() };
@@ -99,11 +99,11 @@ SELECT COUNT(1) FROM O2O_Property_PrecinctAccountRight a WHERE 1 = 1" + sqlwhere
 
         /// <summary>
         /// Keeps only the comma-separated entries that parse as long, trimmed. "3, x,5" gives
-        /// "3,5", and null gives "".
+        /// "3,5", and null or no number gives "NULL".
         /// </summary>
         private static string ToIdList(string ids)
         {
-            return string.Join(",", (ids ?? string.Empty).Split(',').Select(s => s.Trim()).Where(s => { long parsed; return long.TryParse(s, out parsed); }));
+            return string.Join(",", (ids ?? string.Empty).Split(',').Select(s => s.Trim()).Where(s => { long parsed; return long.TryParse(s, out parsed); }).DefaultIfEmpty("NULL"));
         }
 
         /// <summary>

@@ -128,7 +128,7 @@ WHERE ID = @ID";
         /// <summary>
         /// A zero CompanyID, a zero ShopID or a Status of None adds no filter. Callers whose role
         /// is not admin see only the precincts in Role.PrecinctIDs, and an empty ID list there
-        /// makes the query fail. A ShopID filter matches only relations with CheckStatus 1.
+        /// matches none. A ShopID filter matches only relations with CheckStatus 1.
         /// </summary>
         public NSList<PrecinctEntity> GetList(PrecinctQuery query)
         {
@@ -167,10 +167,10 @@ WHERE 1 = 1
                 sql += string.Format(" AND t._index BETWEEN {0} AND {1}", query.Pager.Begin, query.Pager.End);
             }
             sql += @"
-ORDER BY {1} SELECT COUNT(1) FROM O2O_Property_Precinct a WHERE 1 = 1 {0}";
+ORDER BY t._index SELECT COUNT(1) FROM O2O_Property_Precinct a WHERE 1 = 1 {0}";
 
-            // Placeholders {0} and {1} each appear twice, so the page query and the count query
-            // use the same filter. The count ignores paging.
+            // Placeholder {0} appears twice, so the page query and the count query use the same
+            // filter. The count ignores paging.
             sql = string.Format(sql, sqlwhere, OrderByText(query.Pager.OrderBy));
             DataSet ds = new DataSet();
             DataSource.QueryDataSet(sql, param, ds);
@@ -315,9 +315,8 @@ ELSE
         }
 
         /// <summary>
-        /// Toggles each listed product: an existing discount row is deleted and a missing one is
-        /// inserted. Calling twice with the same ID therefore restores the original state. A row is
-        /// never kept because of isDiscount.
+        /// Sets each listed product on or off discount as isDiscount says: a missing row is
+        /// inserted, an existing one is deleted.
         /// </summary>
         public ReturnCode ChangeProductDiscount(int precinctid, string productids, bool isDiscount)
         {
@@ -329,10 +328,10 @@ ELSE
                 if (id > 0)
                 {
                     sql += $@"
-IF NOT EXISTS(SELECT 1 FROM O2O_Mall_DiscountProduct WHERE PrecinctID = @PrecinctID AND ProductID ={id})
+IF @IsHot = 1 AND NOT EXISTS(SELECT 1 FROM O2O_Mall_DiscountProduct WHERE PrecinctID = @PrecinctID AND ProductID ={id})
 	INSERT INTO O2O_Mall_DiscountProduct(PrecinctID,ProductID)
 	VALUES(@PrecinctID,{id})
-ELSE
+ELSE IF @IsHot = 0
 	DELETE FROM O2O_Mall_DiscountProduct WHERE PrecinctID = @PrecinctID AND ProductID = {id}";
                 }
             }
@@ -487,7 +486,7 @@ SqlText(house.AncestorName), SqlText(house.RoomStatus), SqlText(house.RoomStatus
 
         private static string ToIdList(string ids)
         {
-            return string.Join(",", (ids ?? string.Empty).Split(',').Select(s => s.Trim()).Where(s => { long parsed; return long.TryParse(s, out parsed); }));
+            return string.Join(",", (ids ?? string.Empty).Split(',').Select(s => s.Trim()).Where(s => { long parsed; return long.TryParse(s, out parsed); }).DefaultIfEmpty("NULL"));
         }
 
         /// <summary>

@@ -27,8 +27,8 @@ namespace ObteLix.O2O.Property.Dao
         /// </summary>
         public ReturnCode Add(int shopid, string userids, long opuserid)
         {
-            // Only numeric entries from userids reach the IN list. An empty list makes the batch
-            // fail.
+            // Only numeric entries from userids reach the IN list. With none it reads "IN (NULL)"
+            // and adds nothing.
             string sql = @"
 DECLARE @tbAccount TABLE
 (
@@ -74,7 +74,7 @@ INSERT INTO O2O_Property_ShopAccountRight(ShopID,AccountID,CreateTime,CreateUser
             string sql = @"
 SELECT t.ID,t.CreateTime,t.AccountName,t.Account,b.UserName AS CreateUserName FROM
 ( 
-    SELECT a.ID,a.CreateUserID,a.CreateTime,c.UserName AS AccountName,c.Account,ROW_NUMBER() OVER (ORDER BY a.{1}) _index 
+    SELECT a.ID,a.CreateUserID,a.CreateTime,c.UserName AS AccountName,c.Account,ROW_NUMBER() OVER (ORDER BY {1}) _index 
     FROM O2O_Property_ShopAccountRight a
          JOIN O2O_Property_Account b ON a.AccountID = b.ID
          JOIN dbo.System_Users c ON b.Account = c.Account 
@@ -82,11 +82,11 @@ SELECT t.ID,t.CreateTime,t.AccountName,t.Account,b.UserName AS CreateUserName FR
 ) t
 Join System_Users b ON t.CreateUserID = b.UserID
 WHERE t._index BETWEEN {2} AND {3}
-ORDER BY t.{1}
+ORDER BY t._index
 SELECT COUNT(1) FROM O2O_Property_ShopAccountRight a WHERE 1 = 1" + sqlwhere;
             // OrderByText throws before the query when OrderBy is null or is not a plain column
-            // list.
-            sql = string.Format(sql, sqlwhere, OrderByText(query.Pager.OrderBy), query.Pager.Begin, query.Pager.End);
+            // list. Each column not already qualified gets the alias a.
+            sql = string.Format(sql, sqlwhere, Regex.Replace(OrderByText(query.Pager.OrderBy), @"(^|,)\s*(?=[\w\[\]]+(\s|,|$))", "$1a."), query.Pager.Begin, query.Pager.End);
             DataSet ds = new DataSet();
             DataSource.QueryDataSet(sql, param, ds);
             NSList<ShopAccountEntity> list = new NSList<ShopAccountEntity>(ds.Tables[0]) { RecodeCount = ds.Tables[1].Rows[0][0].CNullToInt() };
@@ -94,11 +94,11 @@ SELECT COUNT(1) FROM O2O_Property_ShopAccountRight a WHERE 1 = 1" + sqlwhere;
         }
 
         /// <summary>
-        /// Keeps the trimmed comma-separated entries that parse as long. Null gives "".
+        /// Keeps the trimmed comma-separated entries that parse as long. None gives "NULL".
         /// </summary>
         private static string ToIdList(string ids)
         {
-            return string.Join(",", (ids ?? string.Empty).Split(',').Select(s => s.Trim()).Where(s => { long parsed; return long.TryParse(s, out parsed); }));
+            return string.Join(",", (ids ?? string.Empty).Split(',').Select(s => s.Trim()).Where(s => { long parsed; return long.TryParse(s, out parsed); }).DefaultIfEmpty("NULL"));
         }
 
         /// <summary>
