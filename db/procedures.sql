@@ -730,7 +730,7 @@ DELIMITER ;
 
 DROP PROCEDURE IF EXISTS O2O_Customer_GetOwnerNoticeCount;
 DELIMITER $$
-CREATE PROCEDURE O2O_Customer_GetOwnerNoticeCount(IN PrecinctID INT, IN OwnerID INT, IN LngLat VARCHAR(10), OUT ReturnValue INT)
+CREATE PROCEDURE O2O_Customer_GetOwnerNoticeCount(IN PrecinctID INT, IN OwnerID INT, IN LngLat VARCHAR(50), OUT ReturnValue INT)
 BEGIN
   DECLARE v_precinct INT;
   DECLARE v_read DATETIME;
@@ -750,7 +750,7 @@ DELIMITER ;
 DROP PROCEDURE IF EXISTS O2O_Customer_GetOwnerNoticeList;
 DELIMITER $$
 CREATE PROCEDURE O2O_Customer_GetOwnerNoticeList(IN PrecinctID INT, IN OwnerID INT, IN Category TINYINT UNSIGNED,
-  IN LngLat VARCHAR(10), IN PageIndex VARCHAR(10), IN PageSize VARCHAR(10), OUT ReturnValue INT)
+  IN LngLat VARCHAR(50), IN PageIndex VARCHAR(10), IN PageSize VARCHAR(10), OUT ReturnValue INT)
 BEGIN
   DECLARE v_precinct INT;
   DECLARE v_size INT;
@@ -2619,7 +2619,7 @@ DROP PROCEDURE IF EXISTS O2O_Property_GetHomePagePics;
 DELIMITER $$
 CREATE PROCEDURE O2O_Property_GetHomePagePics(
     IN OwnerID INT,
-    IN LngLat VARCHAR(10),
+    IN LngLat VARCHAR(50),
     IN PrecinctID INT,
     IN CategoryKey VARCHAR(4000),
     OUT ReturnValue INT)

@@ -352,7 +352,7 @@ namespace ObteLix.O2O.Customer.Dao
             ParameterList pList = new ParameterList();
             pList.addParameter("@PrecinctID", SqlDbType.Int, 0, queryEntity.PrecinctID);
             pList.addParameter("@OwnerID", SqlDbType.Int, 0, queryEntity.OwnerID);
-            pList.addParameter("@LngLat", SqlDbType.NVarChar, 10, queryEntity.LngLat);
+            pList.addParameter("@LngLat", SqlDbType.NVarChar, 50, queryEntity.LngLat);
 
             DataTable dt = new System.Data.DataTable();
             ReturnCode Code = DataSource.RunProc("O2O_Customer_GetOwnerNoticeCount", pList, dt);
@@ -383,7 +383,7 @@ namespace ObteLix.O2O.Customer.Dao
             pList.addParameter("@PrecinctID", SqlDbType.Int, 0, queryEntity.PrecinctID);
             pList.addParameter("@OwnerID", SqlDbType.Int, 0, queryEntity.OwnerID);
             pList.addParameter("@Category", SqlDbType.TinyInt, 0, queryEntity.Category);
-            pList.addParameter("@LngLat", SqlDbType.NVarChar, 10, queryEntity.LngLat);
+            pList.addParameter("@LngLat", SqlDbType.NVarChar, 50, queryEntity.LngLat);
             pList.addParameter("@PageIndex", SqlDbType.NVarChar, 10, queryEntity.PageIndex);
             pList.addParameter("@PageSize", SqlDbType.NVarChar, 10, queryEntity.PageSize);
 

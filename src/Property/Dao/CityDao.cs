@@ -162,7 +162,7 @@ namespace ObteLix.O2O.Property.Dao
         {
             ParameterList ospar = new ParameterList();
             ospar.addParameter("@OwnerID", SqlDbType.Int, 0, queryEntity.OwnerID);
-            ospar.addParameter("@LngLat", SqlDbType.VarChar, 10, queryEntity.LngLat);
+            ospar.addParameter("@LngLat", SqlDbType.VarChar, 50, queryEntity.LngLat);
             ospar.addParameter("@PrecinctID", SqlDbType.Int, 0, queryEntity.PrecinctID);
             ospar.addParameter("@CategoryKey", SqlDbType.VarChar, 0, queryEntity.CategoryKey);
 
