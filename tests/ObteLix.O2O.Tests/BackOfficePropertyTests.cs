@@ -316,7 +316,7 @@ namespace ObteLix.O2O.Tests
             string device;
             NewOwner(precinctId, TestDb.Unique("1"), out device);
             var service = new NoticeService();
-            var notice = new NoticeEntity { Title = TestDb.Unique("草稿"), Content = "c", RuleCategory = Rule.公告消息, Status = 0, IsPush = true, PrecinctIDs = precinctId.ToString() };
+            var notice = new NoticeEntity { Title = TestDb.Unique("\"草稿\""), Content = "c", RuleCategory = Rule.公告消息, Status = 0, IsPush = true, PrecinctIDs = precinctId.ToString() };
 
             Assert.Equal(100, service.Save(notice).Code);
             Assert.Equal(0, Pushes(device));
@@ -324,6 +324,7 @@ namespace ObteLix.O2O.Tests
             Assert.Equal(100, service.Save(notice).Code);
             Assert.Equal(1, Pushes(device));
             Assert.Contains("\"ID\":" + notice.ID + ",", LastPush(device));
+            Assert.Equal(notice.Title, global::System.Text.Json.JsonDocument.Parse(LastPush(device)).RootElement.GetProperty("RuleValue").GetProperty("Title").GetString());
             // Saving it again while published does not push again.
             Assert.Equal(100, service.Save(notice).Code);
             Assert.Equal(1, Pushes(device));
@@ -353,7 +354,7 @@ namespace ObteLix.O2O.Tests
             stored.UserName = "王五";
             Assert.Equal(100, service.Save(stored).Code);
             Assert.Equal("王五", service.Get(listed.ID).UserName);
-            Assert.Equal(2, Pushes(device));
+            Assert.Equal(1, Pushes(device));
 
             Assert.Equal(100, service.ChangeStatus((int)listed.ID).Code);
             Assert.Equal("已取件", service.Get(listed.ID).StatusForShow);

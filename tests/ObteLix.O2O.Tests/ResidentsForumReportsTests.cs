@@ -203,6 +203,7 @@ namespace ObteLix.O2O.Tests
             var type = new TopicTypeEntity { Name = TestDb.Unique("类"), TypeDescription = "d", ContentDescription = "c", PicID = 8 };
             Assert.Equal(100, forum.SaveTopicType(type).Code);
             long typeId = forum.GetTopicTypeList().Single(t => t.Name == type.Name).ID;
+            Assert.Equal(typeId, type.ID);
             Assert.Contains(forumApp.queryTopicTypeList(precinct).Rows.Cast<DataRow>(), r => Convert.ToInt64(r["ID"]) == typeId && Int(r["PrecinctID"]) == 0);
 
             string mark = TestDb.Unique("话题");

@@ -264,6 +264,7 @@ namespace ObteLix.O2O.Community.Dao
            ,@PicID
            ,GETDATE()
            ,100)
+        SELECT @@IDENTITY
             ";
             ParameterList parameters = new ParameterList();
 
@@ -505,9 +506,8 @@ namespace ObteLix.O2O.Community.Dao
             if (rc.Code < 0)
             {
                 string message = string.Empty;
-                if (ds != null && ds.Tables.Count > 0)
+                if (ds != null && ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0)
                 {
-                    // This reads row 0 of the first table and assumes that row exists.
                     message = PublicFuction.CNullToStr(ds.Tables[0].Rows[0][0]);
                 }
                 throw new Exception(message);

@@ -62,9 +62,8 @@ namespace ObteLix.O2O.Express.Service
                     res = dao.Update(entity);
                 }
             }
-            // The notice is sent on both add and update and regardless of whether the save
-            // succeeded.
-            MessageEntity message = entity == null ? null : GetChangeMessage(entity);
+            // The arrival notice is sent only for a new parcel that was stored.
+            MessageEntity message = entity == null || entity.ID != 0 || res.Code != 100 ? null : GetChangeMessage(entity);
             //发送消息
             if (message != null)
             {

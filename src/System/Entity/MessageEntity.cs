@@ -1,5 +1,6 @@
 using ObteLix.O2O.System.Common.Enum;
 using System;
+using Newtonsoft.Json;
 
 namespace ObteLix.O2O.System.Entity
 {
@@ -143,9 +144,8 @@ namespace ObteLix.O2O.System.Entity
         {
             if (this.PushKind== PushKind.Page)
             {
-                // The JSON is built by string concatenation with no escaping, so quotes or
-                // backslashes in the rule texts will break the payload.
-                return "{\"RuleCategory\":" + (int)this.RuleCategory + ",\"RuleValue\":{\"ID\":" + this.RuleID + ",\"Name\":\"" + this.RuleName + "\",\"Title\":\"" + this.RuleTitle + "\",\"Abstract\":\"" + this.RuleAbstract + "\"}}";
+                // The rule texts are written as escaped JSON strings.
+                return "{\"RuleCategory\":" + (int)this.RuleCategory + ",\"RuleValue\":{\"ID\":" + this.RuleID + ",\"Name\":" + JsonConvert.ToString(this.RuleName) + ",\"Title\":" + JsonConvert.ToString(this.RuleTitle) + ",\"Abstract\":" + JsonConvert.ToString(this.RuleAbstract) + "}}";
             }
             else
                 return this.Content;
