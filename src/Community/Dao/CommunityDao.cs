@@ -5,6 +5,7 @@ using ObteLix.O2O.Community.Query;
 using COSystemLib.Base;
 using System.Data;
 using System.Data.SqlClient;
+using System.Text.RegularExpressions;
 
 namespace ObteLix.O2O.Community.Dao
 {
@@ -93,8 +94,8 @@ namespace ObteLix.O2O.Community.Dao
             // The filter names t1 (both statements alias the topic table so): unqualified PrecinctID
             // and CreateTime were ambiguous with the joined owner and precinct tables.
             // Two result sets: the page rows, then the total row count under the same filter. {1}
-            // is the checked order column, and {2} and {3} are the inclusive 1-based row bounds,
-            // so Begin 11 and End 20 return the second page of ten.
+            // is the checked order, each column under t1, and {2} and {3} are the inclusive
+            // 1-based row bounds, so Begin 11 and End 20 return the second page of ten.
             string sql = @"
             select * from (
                 SELECT  t1.*,
@@ -107,7 +108,7 @@ namespace ObteLix.O2O.Community.Dao
                     left join O2O_Customer_Owner on t1.OwnerID = O2O_Customer_Owner.ID
                     left join O2O_Property_Precinct on t1.PrecinctID = O2O_Property_Precinct.ID
                     where 1 = 1 {0}
-            ) t2 where _index BETWEEN {2} AND {3}  ORDER BY {1}
+            ) t2 where _index BETWEEN {2} AND {3}  ORDER BY _index
             SELECT COUNT(id) from O2O_Community_Topic t1 where 1 = 1 {0}
             ";
 
@@ -115,7 +116,7 @@ namespace ObteLix.O2O.Community.Dao
             // user value in sqlFilter travels as a parameter.
             sql = string.Format(sql,
                 sqlFilter,
-                CheckOrderBy(query.Pager.OrderBy),
+                Regex.Replace(CheckOrderBy(query.Pager.OrderBy), @",\s*", ",t1."),
                 query.Pager.Begin,
                 query.Pager.End);
 
@@ -157,13 +158,13 @@ namespace ObteLix.O2O.Community.Dao
                 from O2O_Community_Reply t1
                 left join O2O_Customer_Owner on t1.OwnerID = O2O_Customer_Owner.ID
                 where TopicID = @TopicID {0}
-            ) t2 where _index BETWEEN {2} AND {3}  ORDER BY {1}
+            ) t2 where _index BETWEEN {2} AND {3}  ORDER BY _index
             SELECT COUNT(id) from O2O_Community_Reply where TopicID = @TopicID  {0}
             ";
 
             sql = string.Format(sql,
                 sqlFilter,
-                CheckOrderBy(query.Pager.OrderBy),
+                Regex.Replace(CheckOrderBy(query.Pager.OrderBy), @",\s*", ",t1."),
                 query.Pager.Begin,
                 query.Pager.End);
 
