@@ -272,7 +272,7 @@ if(@IsPublish = 1)
             if (!query.Role.IsAdmin)
             {
                 // ToIdList keeps only integers, so the IN list holds numbers only; with no valid
-                // id it is NULL, which matches nothing.
+                // id it is empty.
                 whereString += " AND EXISTS (SELECT 1 FROM O2O_Property_PrecinctNoticeRelation WHERE NoticeID = a.ID AND	PrecinctID IN(" + ToIdList(query.Role.PrecinctIDs) + "))";
             }
             string sql = string.Format(@"
@@ -305,7 +305,7 @@ SELECT COUNT(1) FROM O2O_Property_Notice a WHERE 1 = 1 {0}", whereString, CheckO
 
         /// <summary>
         /// Turns a comma-separated value into a clean integer list, for example "4, 9,x" becomes
-        /// "4,9"; with no integer, such as for a null, it gives "NULL".
+        /// "4,9"; a null gives an empty string.
         /// </summary>
         private static string ToIdList(object ids)
         {
@@ -318,7 +318,7 @@ SELECT COUNT(1) FROM O2O_Property_Notice a WHERE 1 = 1 {0}", whereString, CheckO
                     list.Add(value);
                 }
             }
-            return list.Count > 0 ? string.Join(",", list) : "NULL";
+            return string.Join(",", list);
         }
 
         /// <summary>

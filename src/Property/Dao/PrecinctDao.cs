@@ -128,7 +128,7 @@ WHERE ID = @ID";
         /// <summary>
         /// A zero CompanyID, a zero ShopID or a Status of None adds no filter. Callers whose role
         /// is not admin see only the precincts in Role.PrecinctIDs, and an empty ID list there
-        /// matches none. A ShopID filter matches only relations with CheckStatus 1.
+        /// makes the query fail. A ShopID filter matches only relations with CheckStatus 1.
         /// </summary>
         public NSList<PrecinctEntity> GetList(PrecinctQuery query)
         {
@@ -486,7 +486,7 @@ SqlText(house.AncestorName), SqlText(house.RoomStatus), SqlText(house.RoomStatus
 
         private static string ToIdList(string ids)
         {
-            return string.Join(",", (ids ?? string.Empty).Split(',').Select(s => s.Trim()).Where(s => { long parsed; return long.TryParse(s, out parsed); }).DefaultIfEmpty("NULL"));
+            return string.Join(",", (ids ?? string.Empty).Split(',').Select(s => s.Trim()).Where(s => { long parsed; return long.TryParse(s, out parsed); }));
         }
 
         /// <summary>
