@@ -154,13 +154,13 @@ namespace ObteLix.O2O.Common
             public static string Decrypt(string toDecrypt, string key)
             {
                 byte[] keyArray = UTF8Encoding.UTF8.GetBytes(key);
-                byte[] toEncryptArray = Convert.FromBase64String(toDecrypt);
+                byte[] toDecryptArray = Convert.FromBase64String(toDecrypt);
                 RijndaelManaged rDel = new RijndaelManaged();
                 rDel.Key = keyArray;
                 rDel.Mode = CipherMode.ECB;
                 rDel.Padding = PaddingMode.PKCS7;
                 ICryptoTransform cTransform = rDel.CreateDecryptor();
-                byte[] resultArray = cTransform.TransformFinalBlock(toEncryptArray, 0, toEncryptArray.Length);
+                byte[] resultArray = cTransform.TransformFinalBlock(toDecryptArray, 0, toDecryptArray.Length);
                 return UTF8Encoding.UTF8.GetString(resultArray);
             }
         
