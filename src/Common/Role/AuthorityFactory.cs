@@ -8,10 +8,7 @@ namespace ObteLix.O2O.Common.Role
         /// </summary>
         public static AuthorityBase Create(string account, string menuid)
         {
-            AuthorityBase rolebase = null;
-            rolebase = new AuthorityBase(menuid, account);
-
-            return rolebase;
+            return new AuthorityBase(menuid, account);
         }
     }
 }
