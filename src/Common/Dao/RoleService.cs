@@ -91,8 +91,7 @@ WHERE a.Account = @Account AND a.Status = 1 AND a.Category = @Category";
 
             // Null IDs are turned into ints by CNullToInt. The result is an empty array, not null,
             // when there are no rows.
-            int[] res = dt.Rows.Cast<DataRow>().Select(row => PublicFuction.CNullToInt(row["PrecinctID"])).ToArray();
-            return res;
+            return dt.Rows.Cast<DataRow>().Select(row => PublicFuction.CNullToInt(row["PrecinctID"])).ToArray();
         }
 
 
@@ -111,8 +110,7 @@ WHERE a.Account = @Account AND Status = 1";
             DataTable dt = new DataTable();
             DataSource.Query(sql, pl, dt);
 
-            int[] res = dt.Rows.Cast<DataRow>().Select(row => PublicFuction.CNullToInt(row["ShopID"])).ToArray();
-            return res;
+            return dt.Rows.Cast<DataRow>().Select(row => PublicFuction.CNullToInt(row["ShopID"])).ToArray();
         }
 
         /// <summary>
@@ -137,8 +135,7 @@ WHERE a.Account = @Account AND Status = 1";
             DataTable dt = new DataTable();
             DataSource.Query(sql, pl, dt);
 
-            int[] res = dt.Rows.Cast<DataRow>().Select(row => PublicFuction.CNullToInt(row["ShopID"])).ToArray();
-            return res;
+            return dt.Rows.Cast<DataRow>().Select(row => PublicFuction.CNullToInt(row["ShopID"])).ToArray();
         }
 
     }
