@@ -85,8 +85,7 @@ namespace ObteLix.O2O.Common
             if (code == "0000")
             {
                 var recordData = jsonResult.SelectToken(@"Response.Data.Record").ToString();
-                T t = JsonConvert.DeserializeObject<T>(recordData);
-                return t;
+                return JsonConvert.DeserializeObject<T>(recordData);
             }
             else
             {
