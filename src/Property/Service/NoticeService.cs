@@ -50,11 +50,11 @@ namespace ObteLix.O2O.Property.Service
                 // edits as well as new notices.
                 entity.UpdateUserID = entity.CreateUserID = entity.PublishUserID = SystemUsers.UserID;
                 entity.UpdateTime = entity.CreateTime = entity.PublishTime = DateTime.Now;
-                bool snews = entity.RuleCategory == ObteLix.O2O.Common.Enum.RuleCategory.公告消息;
+                bool isNotice = entity.RuleCategory == ObteLix.O2O.Common.Enum.RuleCategory.公告消息;
                 bool isNew = entity.ID == 0;
                 // Only notice-type messages keep their body text; for every other rule category
                 // Content is cleared before saving.
-                if(!snews)
+                if(!isNotice)
                 {
                     entity.Content = "";
                 }
@@ -64,7 +64,7 @@ namespace ObteLix.O2O.Property.Service
                 // 100 is the success code. Every later step runs only while the code is still 100.
                 if (rc.Code == 100)
                 {
-                    if (snews)
+                    if (isNotice)
                     {
                         // For a notice, the rule points back at the notice itself, so this must
                         // run after Add has assigned entity.ID.
@@ -74,7 +74,7 @@ namespace ObteLix.O2O.Property.Service
                     // The rule value is written for notices, and for new entries unless their
                     // category is 商品分类, 商品多选 or URL. Those three categories are never written
                     // here, even on create.
-                    if (snews || (isNew && entity.RuleCategory != ObteLix.O2O.Common.Enum.RuleCategory.商品分类 && entity.RuleCategory != ObteLix.O2O.Common.Enum.RuleCategory.商品多选 && entity.RuleCategory != ObteLix.O2O.Common.Enum.RuleCategory.URL))
+                    if (isNotice || (isNew && entity.RuleCategory != ObteLix.O2O.Common.Enum.RuleCategory.商品分类 && entity.RuleCategory != ObteLix.O2O.Common.Enum.RuleCategory.商品多选 && entity.RuleCategory != ObteLix.O2O.Common.Enum.RuleCategory.URL))
                     {
                         rc = dao.SetRuleValue(entity);
                     }
@@ -122,16 +122,16 @@ namespace ObteLix.O2O.Property.Service
             // A push is sent only when the notice is published (Status 1) with IsPush set. When
             // editing, the stored copy must still have Status 0, so re-saving a notice that is
             // already published does not push it again.
-            bool focusEnd = entity.Status == 1 && entity.IsPush;
-            if (focusEnd && !isNew)
+            bool shouldPush = entity.Status == 1 && entity.IsPush;
+            if (shouldPush && !isNew)
             {
                 // This reads the stored row, but only when a push is a candidate. Save calls this
                 // before the update, so it sees the status stored before this save.
                 NoticeEntity old = Get(entity.ID);
-                focusEnd = old.Status == 0;
+                shouldPush = old.Status == 0;
             }
             MessageEntity message = null;
-            if (focusEnd)
+            if (shouldPush)
             {
                 message = new MessageEntity()
                 {
