@@ -136,21 +136,21 @@ WHERE ID = @ID";
         /// <returns>公司列表</returns>
         public NSList<CompanyEntity> GetList(QueryBase query)
         {
-            string sqlParam = string.Empty;
+            string sqlwhere = string.Empty;
             
             ParameterList opart = new ParameterList();
 
             //关键词查询
             if (!string.IsNullOrEmpty(query.KeyWord))
             {
-                sqlParam += " AND a.CompanyName LIKE @KeyWord";
+                sqlwhere += " AND a.CompanyName LIKE @KeyWord";
                 opart.addParameter("@KeyWord", SqlDbType.NVarChar, 0, "%" + query.KeyWord + "%");
             }
 
             //权限过滤
             if (!query.Role.IsAdmin)
             {
-                sqlParam += " AND a.ID IN (" + query.Role.Company + ")";
+                sqlwhere += " AND a.ID IN (" + query.Role.Company + ")";
             }
 
             string sql = @"
@@ -169,7 +169,7 @@ WHERE 1 = 1
 ORDER BY t._index
 SELECT COUNT(1) FROM O2O_Property_Company a WHERE 1 = 1 {0}";
 
-            sql = string.Format(sql, sqlParam, query.Pager.OrderBy);
+            sql = string.Format(sql, sqlwhere, query.Pager.OrderBy);
 
             DataSet ds = new DataSet();
             DataSource.QueryDataSet(sql, opart, ds);
