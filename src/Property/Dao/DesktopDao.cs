@@ -244,10 +244,10 @@ SELECT COUNT(1) FROM O2O_System_PrecinctDesktop a WHERE 1 = 1 {0}";
             rc.Code = 100;
             string sql = "";
 
-            string[] id = ids.Split(',');
-            if (id.Length > 0 && PrecinctDesktopID.Length > 0)
+            string[] productIds = ids.Split(',');
+            if (productIds.Length > 0 && PrecinctDesktopID.Length > 0)
             {
-                for (int i = 0; i < id.Length && id[i] != ""; i++)
+                for (int i = 0; i < productIds.Length && productIds[i] != ""; i++)
                 {
                     // The list is padded with commas so only the whole id goes; the padding is then cut off.
                     sql = @"
@@ -256,7 +256,7 @@ SELECT COUNT(1) FROM O2O_System_PrecinctDesktop a WHERE 1 = 1 {0}";
                 TValue = SUBSTRING(replace(','+TValue+',',','+@TValue+',',','), 2, ABS(LEN(replace(','+TValue+',',','+@TValue+',',','))-2))    
             WHERE ID = @ID";
                     ParameterList parameter = new ParameterList();
-                    parameter.addParameter("@TValue", SqlDbType.NVarChar, 0, id[i]);
+                    parameter.addParameter("@TValue", SqlDbType.NVarChar, 0, productIds[i]);
                     parameter.addParameter("@ID", SqlDbType.Int, 4, PrecinctDesktopID);
                     rc = DataSource.Execute(sql, parameter);
                 }
