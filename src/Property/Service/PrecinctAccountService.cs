@@ -21,8 +21,7 @@ namespace ObteLix.O2O.Property.Service
         {
             // userids carries several account IDs in one string, all bound to the community in one
             // call; the current user is recorded as creator.
-            ReturnCode rc= dao.Add(precinctid, userids, SystemUsers.UserID);
-            return rc;
+            return dao.Add(precinctid, userids, SystemUsers.UserID);
         }
         /// <summary>
         /// 删除小区账号

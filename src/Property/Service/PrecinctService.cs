@@ -171,8 +171,7 @@ namespace ObteLix.O2O.Property.Service
             ServerPost post = new ServerPost(server);
             List<WyPrecinctEntity> wys = GetProjectID(post, precinct.PrecinctName);
             // The remote lookup matches by community name, so a local rename can break the match.
-            int wylen = wys.Count;
-            if (wylen == 0)
+            if (wys.Count == 0)
             {
                 return new ReturnCode() { Summary = "物业系统中无对应房产项目！" };
             }
@@ -185,8 +184,7 @@ namespace ObteLix.O2O.Property.Service
             }
             // Only the first house returned is handed to the DAO check, together with the local
             // community ID.
-            ReturnCode rc = dao.CheckHouse(precinct.ID, hs[0]);
-            return rc;
+            return dao.CheckHouse(precinct.ID, hs[0]);
 
             
         }
@@ -202,8 +200,7 @@ namespace ObteLix.O2O.Property.Service
             // "54" identifies the remote operation. The anonymous object's property name,
             // precinctName, becomes the request field name, so renaming the parameter changes the
             // request.
-            List<WyPrecinctEntity> houses = serverPost.Post<List<WyPrecinctEntity>>("54", new { precinctName });
-            return houses;
+            return serverPost.Post<List<WyPrecinctEntity>>("54", new { precinctName });
            
         }
         /// <summary>
@@ -217,8 +214,7 @@ namespace ObteLix.O2O.Property.Service
            
             // "18" identifies the remote operation. The request field is named houseid, taken from
             // the parameter name, and carries the remote project ID.
-            List<HouseEntity> houses = serverPost.Post<List<HouseEntity>>("18", new { houseid });
-            return houses;
+            return serverPost.Post<List<HouseEntity>>("18", new { houseid });
            
         }
         #region 物业系统接口调用

@@ -21,8 +21,7 @@ namespace ObteLix.O2O.Property.Service
         {
             // userids carries several account IDs in one string, all linked to the shop in one
             // call; the current user is recorded as creator.
-            ReturnCode rc = dao.Add(shopid, userids, SystemUsers.UserID);
-            return rc;
+            return dao.Add(shopid, userids, SystemUsers.UserID);
         }
         /// <summary>
         /// 删除店铺账号
