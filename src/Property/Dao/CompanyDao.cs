@@ -26,9 +26,7 @@ namespace ObteLix.O2O.Property.Dao
             DataSource.Query(sql, opart, dt);
 
             NSList<CompanyEntity> companyList = new NSList<CompanyEntity>(dt);
-            CompanyEntity model = companyList.FirstOrDefault();
-
-            return model;            
+            return companyList.FirstOrDefault();
         }
 
         /// <summary>
@@ -124,9 +122,7 @@ WHERE ID = @ID";
             opart.addParameter("@UpdateTime", SqlDbType.DateTime, 0, entity.UpdateTime);
             opart.addParameter("@ID", SqlDbType.Int, 4, entity.ID);
 
-            ReturnCode code = DataSource.Execute(strSQL, opart);
-
-            return code;
+            return DataSource.Execute(strSQL, opart);
         }            
 
         /// <summary>
