@@ -33,8 +33,7 @@ namespace ObteLix.O2O.Property.Dao
             DataSource.Query(sql, parameter, table);
 
             NSList<DesktopEntity> list = new NSList<DesktopEntity>(table);
-            DesktopEntity entity = list.FirstOrDefault();
-            return entity;
+            return list.FirstOrDefault();
         }
 
 
@@ -112,8 +111,7 @@ SELECT @@IDENTITY";
             parameter.addParameter("@toPrecinctid", SqlDbType.Int, 4, toPrecinctid);
             parameter.addParameter("@fromPrecinctid", SqlDbType.Int, 4, fromPrecinctid);
             DataTable table = new DataTable();
-            ReturnCode rc = DataSource.Query(sql, parameter, table);
-            return rc;
+            return DataSource.Query(sql, parameter, table);
         }
 
 
