@@ -335,8 +335,7 @@ DELETE FROM O2O_Property_Notice WHERE ID = @NoticeID";
             parameter.addParameter("@NoticeID", SqlDbType.Int, 0, id);
             parameter.addParameter("@TypeID", SqlDbType.Int, 4, RichTextType.公告);
 
-            ReturnCode rc = DataSource.Execute(sql, parameter);
-            return rc;
+            return DataSource.Execute(sql, parameter);
         }
         /// <summary>
         /// Stores a single-item rule value as JSON text, its two strings escaped as JSON strings.
@@ -348,8 +347,7 @@ DELETE FROM O2O_Property_Notice WHERE ID = @NoticeID";
             ParameterList parameter = new ParameterList();
             parameter.addParameter("@ID", SqlDbType.Int, 4, entity.ID);
             parameter.addParameter("@RuleValue", SqlDbType.NVarChar, 0, jsonrulevalue);
-            ReturnCode rc = DataSource.Execute(sql, parameter);
-            return rc;
+            return DataSource.Execute(sql, parameter);
         }
 
         public class NoticeRuleValueEntity
