@@ -57,8 +57,7 @@ INSERT INTO O2O_Property_PrecinctAccountRight(PrecinctID,AccountID,CreateTime,Cr
             ParameterList param = new ParameterList();
             param.addParameter("@PrecinctID", SqlDbType.Int, 4, precinctid);
             param.addParameter("@UserID", SqlDbType.BigInt, 0, opuserid);
-            ReturnCode rc = DataSource.Execute(sql, param);
-            return rc;
+            return DataSource.Execute(sql, param);
         }
 
         /// <summary>
@@ -93,8 +92,7 @@ SELECT COUNT(1) FROM O2O_Property_PrecinctAccountRight a WHERE 1 = 1" + sqlwhere
             sql = string.Format(sql, sqlwhere, Regex.Replace(OrderByText(query.Pager.OrderBy), @"(^|,)\s*(?=[\w\[\]]+(\s|,|$))", "$1a."), query.Pager.Begin, query.Pager.End);
             DataSet ds = new DataSet();
             DataSource.QueryDataSet(sql, param, ds);
-            NSList<PrecinctAccountEntity> list = new NSList<PrecinctAccountEntity>(ds.Tables[0]) { RecodeCount = ds.Tables[1].Rows[0][0].CNullToInt() };
-            return list;
+            return new NSList<PrecinctAccountEntity>(ds.Tables[0]) { RecodeCount = ds.Tables[1].Rows[0][0].CNullToInt() };
         }
 
         /// <summary>
