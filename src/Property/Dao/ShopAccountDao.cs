@@ -54,8 +54,7 @@ INSERT INTO O2O_Property_ShopAccountRight(ShopID,AccountID,CreateTime,CreateUser
             ParameterList param = new ParameterList();
             param.addParameter("@ShopID", SqlDbType.Int, 4, shopid);
             param.addParameter("@UserID", SqlDbType.BigInt, 0, opuserid);
-            ReturnCode rc = DataSource.Execute(sql, param);
-            return rc;
+            return DataSource.Execute(sql, param);
         }
 
         /// <summary>
@@ -89,8 +88,7 @@ SELECT COUNT(1) FROM O2O_Property_ShopAccountRight a WHERE 1 = 1" + sqlwhere;
             sql = string.Format(sql, sqlwhere, Regex.Replace(OrderByText(query.Pager.OrderBy), @"(^|,)\s*(?=[\w\[\]]+(\s|,|$))", "$1a."), query.Pager.Begin, query.Pager.End);
             DataSet ds = new DataSet();
             DataSource.QueryDataSet(sql, param, ds);
-            NSList<ShopAccountEntity> list = new NSList<ShopAccountEntity>(ds.Tables[0]) { RecodeCount = ds.Tables[1].Rows[0][0].CNullToInt() };
-            return list;
+            return new NSList<ShopAccountEntity>(ds.Tables[0]) { RecodeCount = ds.Tables[1].Rows[0][0].CNullToInt() };
         }
 
         /// <summary>
