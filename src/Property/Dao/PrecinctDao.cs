@@ -38,8 +38,7 @@ WHERE a.ID = @ID";
             DataSource.Query(sql, param, dt);
             NSList<PrecinctEntity> list = new NSList<PrecinctEntity>(dt);
 
-            PrecinctEntity entity = list.FirstOrDefault();
-            return entity;
+            return list.FirstOrDefault();
         }
 
         /// <summary>
@@ -122,8 +121,7 @@ WHERE ID = @ID";
             param.addParameter("@ServiceCall", SqlDbType.NVarChar, 50, entity.ServiceCall);
             param.addParameter("@ID", SqlDbType.Int, 4, entity.ID);
 
-            ReturnCode rc = DataSource.Execute(sql, param);
-            return rc;
+            return DataSource.Execute(sql, param);
         }
         /// <summary>
         /// A zero CompanyID, a zero ShopID or a Status of None adds no filter. Callers whose role
@@ -174,8 +172,7 @@ ORDER BY t._index SELECT COUNT(1) FROM O2O_Property_Precinct a WHERE 1 = 1 {0}";
             sql = string.Format(sql, sqlwhere, OrderByText(query.Pager.OrderBy));
             DataSet ds = new DataSet();
             DataSource.QueryDataSet(sql, param, ds);
-            NSList<PrecinctEntity> list = new NSList<PrecinctEntity>(ds.Tables[0]) { RecodeCount = ds.Tables[1].Rows[0][0].CNullToInt() };
-            return list;
+            return new NSList<PrecinctEntity>(ds.Tables[0]) { RecodeCount = ds.Tables[1].Rows[0][0].CNullToInt() };
         }
 
         /// <summary>
@@ -199,8 +196,7 @@ ORDER BY t._index SELECT COUNT(1) FROM O2O_Property_Precinct a WHERE 1 = 1 {0}";
 
             DataSet ds = new DataSet();
             DataSource.QueryDataSet(sql, param, ds);
-            NSList<SystemAreaEntity> list = new NSList<SystemAreaEntity>(ds.Tables[0]) { RecodeCount = ds.Tables[1].Rows[0][0].CNullToInt() };
-            return list;
+            return new NSList<SystemAreaEntity>(ds.Tables[0]) { RecodeCount = ds.Tables[1].Rows[0][0].CNullToInt() };
         }
 
         /// <summary>
@@ -228,8 +224,7 @@ ELSE
             ParameterList param = new ParameterList();
             param.addParameter("@PrecinctID", SqlDbType.Int, 4, precinctid);
             param.addParameter("@IsBind", SqlDbType.Bit, 1, isBind);
-            ReturnCode rc = DataSource.Execute(sql, param);
-            return rc;
+            return DataSource.Execute(sql, param);
         }
 
         /// <summary>
@@ -255,8 +250,7 @@ ELSE
             ParameterList param = new ParameterList();
             param.addParameter("@PrecinctID", SqlDbType.Int, 4, precinctid);
             param.addParameter("@IsHot", SqlDbType.Bit, 1, isHot);
-            ReturnCode rc = DataSource.Execute(sql, param);
-            return rc;
+            return DataSource.Execute(sql, param);
         }
 
         /// <summary>
@@ -282,8 +276,7 @@ ELSE
             ParameterList param = new ParameterList();
             param.addParameter("@PrecinctID", SqlDbType.Int, 4, precinctid);
             param.addParameter("@IsHot", SqlDbType.Bit, 1, isHot);
-            ReturnCode rc = DataSource.Execute(sql, param);
-            return rc;
+            return DataSource.Execute(sql, param);
         }
 
         /// <summary>
@@ -310,8 +303,7 @@ ELSE
             ParameterList param = new ParameterList();
             param.addParameter("@PrecinctID", SqlDbType.Int, 4, precinctid);
             param.addParameter("@IsHot", SqlDbType.Bit, 1, isHot);
-            ReturnCode rc = DataSource.Execute(sql, param);
-            return rc;
+            return DataSource.Execute(sql, param);
         }
 
         /// <summary>
@@ -338,8 +330,7 @@ ELSE IF @IsHot = 0
             ParameterList param = new ParameterList();
             param.addParameter("@PrecinctID", SqlDbType.Int, 4, precinctid);
             param.addParameter("@IsHot", SqlDbType.Bit, 1, isDiscount);
-            ReturnCode rc = DataSource.Execute(sql, param);
-            return rc;
+            return DataSource.Execute(sql, param);
         }
 
         /// <summary>
@@ -353,9 +344,7 @@ ELSE IF @IsHot = 0
             StringBuilder sb = new StringBuilder(100000);
             CheckHouseSql(precinctid, project, 0, sb, ref count);
 
-            string sql = sb.ToString();
-
-            ReturnCode rc = DataSource.Execute(sql, null);
+            ReturnCode rc = DataSource.Execute(sb.ToString(), null);
 
             if (rc.Code == 100)
             {
