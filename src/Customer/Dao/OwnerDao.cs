@@ -1132,8 +1132,7 @@ WHERE 1 = 1 {0}";
             pList.addParameter("@ReplyTopicPoint", SqlDbType.Int, 0, entity.ReplyTopicPoint);
             pList.addParameter("@CreateUserID", SqlDbType.Int, 0, entity.CreateUserID);
             DataTable dt = new DataTable();
-            ReturnCode rcWhouse = DataSource.Query(sql, pList, dt);
-            return rcWhouse;
+            return DataSource.Query(sql, pList, dt);
         }
         #endregion
 
@@ -1271,8 +1270,7 @@ WHERE ID = @ID";
             pList.addParameter("@Status", System.Data.SqlDbType.Int, 4, addressStatus);
             pList.addParameter("@CheckUserID", System.Data.SqlDbType.Int, 4, userid);
 
-            ReturnCode rcWhouse = DataSource.Execute(sql, pList);
-            return rcWhouse;
+            return DataSource.Execute(sql, pList);
         }
         #endregion
 
