@@ -50,22 +50,22 @@ namespace ObteLix.O2O.Customer.Dao
         public DataTable UploadHead(ObteLix.O2O.Common.HouseQueryBase queryEntity)
         {
             long fileId = new SystemFile().getFileId();
-            ParameterList pListCode = new ParameterList();
-            pListCode.addParameter("@OwnerID", SqlDbType.Int, 0, queryEntity.OwnerID);
-            pListCode.addParameter("@HeadPicID", SqlDbType.Int, 0, fileId);
-            DataTable dtCode = new System.Data.DataTable();
-            ReturnCode Code = DataSource.RunProc("O2O_Customer_UploadHead", pListCode, dtCode);
+            ParameterList pList = new ParameterList();
+            pList.addParameter("@OwnerID", SqlDbType.Int, 0, queryEntity.OwnerID);
+            pList.addParameter("@HeadPicID", SqlDbType.Int, 0, fileId);
+            DataTable dt = new System.Data.DataTable();
+            ReturnCode Code = DataSource.RunProc("O2O_Customer_UploadHead", pList, dt);
 
             if (Code.Code < 0)
             {
                 string errorMsg = string.Empty;
-                if (dtCode != null && dtCode.Rows.Count > 0)
+                if (dt != null && dt.Rows.Count > 0)
                 {
-                    errorMsg = PublicFuction.CNullToStr(dtCode.Rows[0][0]);
+                    errorMsg = PublicFuction.CNullToStr(dt.Rows[0][0]);
                 }
                 throw new Exception(errorMsg);
             }
-            return dtCode;
+            return dt;
         }
 
         #endregion
