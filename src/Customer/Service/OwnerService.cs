@@ -104,8 +104,7 @@ namespace ObteLix.O2O.Customer.Service
         /// <returns></returns>
         public ReturnCode EditBalance(int ownerid, string processType, decimal num, string memo)
         {
-            var rsObj = dao.EditBalance(ownerid, processType, num, memo);
-            return rsObj;
+            return dao.EditBalance(ownerid, processType, num, memo);
         }
 
         #region 添加业主填写地址认证信息时---进行同步动作
