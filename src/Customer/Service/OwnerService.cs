@@ -153,7 +153,7 @@ namespace ObteLix.O2O.Customer.Service
         /// </summary>
         public DataTable AddOwnerAddress(QueryCode8009 queryEntity)
         {
-            int status = 0;
+            int status = (int)AddressStatus.未认证;
             return AddOwnerAddress(queryEntity, status);
         }
         #endregion
