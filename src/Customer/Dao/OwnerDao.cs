@@ -50,22 +50,22 @@ namespace ObteLix.O2O.Customer.Dao
         public DataTable UploadHead(ObteLix.O2O.Common.HouseQueryBase queryEntity)
         {
             long fileId = new SystemFile().getFileId();
-            ParameterList pListCode = new ParameterList();
-            pListCode.addParameter("@OwnerID", SqlDbType.Int, 0, queryEntity.OwnerID);
-            pListCode.addParameter("@HeadPicID", SqlDbType.Int, 0, fileId);
-            DataTable dtCode = new System.Data.DataTable();
-            ReturnCode Code = DataSource.RunProc("O2O_Customer_UploadHead", pListCode, dtCode);
+            ParameterList pList = new ParameterList();
+            pList.addParameter("@OwnerID", SqlDbType.Int, 0, queryEntity.OwnerID);
+            pList.addParameter("@HeadPicID", SqlDbType.Int, 0, fileId);
+            DataTable dt = new System.Data.DataTable();
+            ReturnCode Code = DataSource.RunProc("O2O_Customer_UploadHead", pList, dt);
 
             if (Code.Code < 0)
             {
                 string errorMsg = string.Empty;
-                if (dtCode != null && dtCode.Rows.Count > 0)
+                if (dt != null && dt.Rows.Count > 0)
                 {
-                    errorMsg = PublicFuction.CNullToStr(dtCode.Rows[0][0]);
+                    errorMsg = PublicFuction.CNullToStr(dt.Rows[0][0]);
                 }
                 throw new Exception(errorMsg);
             }
-            return dtCode;
+            return dt;
         }
 
         #endregion
@@ -1132,8 +1132,7 @@ WHERE 1 = 1 {0}";
             pList.addParameter("@ReplyTopicPoint", SqlDbType.Int, 0, entity.ReplyTopicPoint);
             pList.addParameter("@CreateUserID", SqlDbType.Int, 0, entity.CreateUserID);
             DataTable dt = new DataTable();
-            ReturnCode rcWhouse = DataSource.Query(sql, pList, dt);
-            return rcWhouse;
+            return DataSource.Query(sql, pList, dt);
         }
         #endregion
 
@@ -1271,8 +1270,7 @@ WHERE ID = @ID";
             pList.addParameter("@Status", System.Data.SqlDbType.Int, 4, addressStatus);
             pList.addParameter("@CheckUserID", System.Data.SqlDbType.Int, 4, userid);
 
-            ReturnCode rcWhouse = DataSource.Execute(sql, pList);
-            return rcWhouse;
+            return DataSource.Execute(sql, pList);
         }
         #endregion
 
