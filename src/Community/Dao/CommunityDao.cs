@@ -248,7 +248,7 @@ namespace ObteLix.O2O.Community.Dao
         {
             // New categories always get PrecinctID 0, which makes them shared by every precinct,
             // and OrderIndex 100.
-            string sqlFilter = @"
+            string sql = @"
         INSERT INTO [O2O_Community_Type]
            ([PrecinctID]
            ,[TypeDescription]
@@ -274,7 +274,7 @@ namespace ObteLix.O2O.Community.Dao
             parameters.addParameter("@Name", SqlDbType.NVarChar, 100, entity.Name);
             parameters.addParameter("@PicID", SqlDbType.BigInt, 8, entity.PicID);
             DataTable dt = new DataTable();
-            COSystemLib.Base.ReturnCode returnCode = COSystemLib.DataSource.Query(sqlFilter, parameters, dt);
+            COSystemLib.Base.ReturnCode returnCode = COSystemLib.DataSource.Query(sql, parameters, dt);
             // Code 100 is taken as success here, and the ID is only set when the statement returns
             // exactly one row.
             if (returnCode.Code == 100 && dt.Rows.Count == 1)
@@ -292,7 +292,7 @@ namespace ObteLix.O2O.Community.Dao
         /// <returns></returns>
         public COSystemLib.Base.ReturnCode AddBlackList(int OwnerID)
         {
-            string sqlFilter = @"
+            string sql = @"
         INSERT INTO [O2O_Community_BlackList]
            ([OwnerID]
            ,[CreateTime])
@@ -309,7 +309,7 @@ namespace ObteLix.O2O.Community.Dao
             parameters.addParameter("@OwnerID", SqlDbType.BigInt, 0, OwnerID);
           
             DataTable dt = new DataTable();
-            COSystemLib.Base.ReturnCode returnCode = COSystemLib.DataSource.Query(sqlFilter, parameters, dt);
+            COSystemLib.Base.ReturnCode returnCode = COSystemLib.DataSource.Query(sql, parameters, dt);
            
             return returnCode;
         }
