@@ -185,7 +185,6 @@ namespace ObteLix.O2O.Community.Dao
         /// <returns></returns>
         public NSList<TopicTypeEntity> GetTopicTypeList()
         {
-            string sqlFilter = string.Empty;
             ParameterList parameters = new ParameterList();
 
          
@@ -213,7 +212,6 @@ namespace ObteLix.O2O.Community.Dao
         /// <returns></returns>
         public NSList<Customer.Entity.OwnerEntity> GetTopicBlackList()
         {
-            string sqlFilter = string.Empty;
             ParameterList parameters = new ParameterList();
 
 
@@ -309,9 +307,7 @@ namespace ObteLix.O2O.Community.Dao
             parameters.addParameter("@OwnerID", SqlDbType.BigInt, 0, OwnerID);
           
             DataTable dt = new DataTable();
-            COSystemLib.Base.ReturnCode returnCode = COSystemLib.DataSource.Query(sql, parameters, dt);
-           
-            return returnCode;
+            return COSystemLib.DataSource.Query(sql, parameters, dt);
         }
 
         /// <summary>
@@ -741,8 +737,7 @@ namespace ObteLix.O2O.Community.Dao
                  where TopicID = @ID
             ";
 
-            COSystemLib.Base.ReturnCode rc = COSystemLib.DataSource.Execute(sql, parameters);
-            return rc;
+            return COSystemLib.DataSource.Execute(sql, parameters);
         }
 
         /// <summary>
@@ -761,8 +756,7 @@ namespace ObteLix.O2O.Community.Dao
                  where  ID = @ID
             ";
 
-            COSystemLib.Base.ReturnCode rc = COSystemLib.DataSource.Execute(sql, parameters);
-            return rc;
+            return COSystemLib.DataSource.Execute(sql, parameters);
         }
 
         /// <summary>
@@ -781,8 +775,7 @@ namespace ObteLix.O2O.Community.Dao
                  where  ID = @ID
             ";
 
-            COSystemLib.Base.ReturnCode rc = COSystemLib.DataSource.Execute(sql, parameters);
-            return rc;
+            return COSystemLib.DataSource.Execute(sql, parameters);
         }
 
         /// <summary>
@@ -803,8 +796,7 @@ namespace ObteLix.O2O.Community.Dao
                  where  OwnerID = @ID
             ";
 
-            COSystemLib.Base.ReturnCode rc = COSystemLib.DataSource.Execute(sql, parameters);
-            return rc;
+            return COSystemLib.DataSource.Execute(sql, parameters);
         }
 
         /// <summary>
