@@ -179,8 +179,7 @@ namespace ObteLix.O2O.Express.Dao
             NSList<ExpressEntity> list = new NSList<ExpressEntity>(dt);
 
             // Null when no row has this ID.
-            ExpressEntity entity = list.FirstOrDefault();
-            return entity;
+            return list.FirstOrDefault();
         }
 
         /// <summary>
@@ -216,9 +215,7 @@ namespace ObteLix.O2O.Express.Dao
             DataTable dt = new DataTable();
 
             //执行返回
-            ReturnCode res = DataSource.Query(Sql, paraList, dt);
-
-            return res;
+            return DataSource.Query(Sql, paraList, dt);
         }
 
         /// <summary>
@@ -251,9 +248,7 @@ namespace ObteLix.O2O.Express.Dao
             paraList.addParameter("@Status", SqlDbType.Int, 0, entity.Status);
             paraList.addParameter("@ID", SqlDbType.Int, 8, entity.ID);
             //执行返回
-            ReturnCode res = DataSource.Execute(Sql, paraList);
-
-            return res;
+            return DataSource.Execute(Sql, paraList);
         }
 
         /// <summary>
@@ -272,9 +267,7 @@ namespace ObteLix.O2O.Express.Dao
             ParameterList paraList = new ParameterList();
             paraList.addParameter("@ID", SqlDbType.Int, 4, id);
             //执行返回
-            ReturnCode res = DataSource.Execute(Sql, paraList);
-
-            return res;
+            return DataSource.Execute(Sql, paraList);
         }
 
         /// <summary>
@@ -295,9 +288,7 @@ namespace ObteLix.O2O.Express.Dao
             ParameterList paraList = new ParameterList();
             paraList.addParameter("@ID", SqlDbType.Int, 4, id);
             //执行返回
-            ReturnCode res = DataSource.Execute(Sql, paraList);
-
-            return res;
+            return DataSource.Execute(Sql, paraList);
         }
                 /// <summary>
         /// 获取用户ID
@@ -317,7 +308,7 @@ namespace ObteLix.O2O.Express.Dao
             paraList.addParameter("@UserMobile", SqlDbType.NVarChar, 50, entity.UserMobile);
             DataTable dt = new DataTable();
             //执行返回
-            ReturnCode res = DataSource.Query(Sql, paraList, dt);
+            DataSource.Query(Sql, paraList, dt);
             // No matching resident gives 0, which the caller treats as "no one to notify"; with
             // several matches the first row wins.
             if (dt.Rows.Count == 0) { return 0; }

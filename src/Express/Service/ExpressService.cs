@@ -88,9 +88,7 @@ namespace ObteLix.O2O.Express.Service
         /// <returns>返回值对象</returns>
         public ReturnCode ChangeStatus(int id)
         {
-            ReturnCode result=dao.ChangeStatus(id);
-            
-            return result;
+            return dao.ChangeStatus(id);
         }
         
         #region 获取变更后推送的消息对象
