@@ -100,14 +100,14 @@ namespace ObteLix.O2O.Express.Service
         private MessageEntity GetChangeMessage(ExpressEntity entity)
         {
             string title="快递通知";
-            string context=string.Format("您有新的快递送达物业，请及时去提取。快递单号：{0}({1})",entity.ExpressOrderNo,entity.CompanyName);
+            string content=string.Format("您有新的快递送达物业，请及时去提取。快递单号：{0}({1})",entity.ExpressOrderNo,entity.CompanyName);
             int ownerid = dao.getOwnerID(entity);
             if(ownerid == 0){return null;}
             return new MessageEntity
             {
                 PushKind = PushKind.Text,
                 OwnerIDs = ownerid.ToString(),
-                Content = context,
+                Content = content,
                 RuleCategory = RuleCategory.快递信息,
                 RuleName = title,
                 Title = title,
