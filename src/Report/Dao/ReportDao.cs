@@ -47,8 +47,7 @@ namespace ObteLix.O2O.Report.Dao
             DataSource.QueryDataSet(strSQL, pl, ds);
             // FirstOrDefault is used although the query always yields one row, so callers get an
             // entity, not null, while the SQL keeps this shape.
-            var entity = new NSList<ReportAllEntity>(ds.Tables[0]);
-            return entity.FirstOrDefault();
+            return new NSList<ReportAllEntity>(ds.Tables[0]).FirstOrDefault();
 
         }
 
@@ -72,8 +71,7 @@ namespace ObteLix.O2O.Report.Dao
             ";
             var ds = new DataSet();
             DataSource.QueryDataSet(strSQL, pl, ds);
-            var entity = new NSList<ReportUserEntity>(ds.Tables[0]);
-            return entity.FirstOrDefault();
+            return new NSList<ReportUserEntity>(ds.Tables[0]).FirstOrDefault();
 
         }
 
@@ -148,8 +146,7 @@ namespace ObteLix.O2O.Report.Dao
             ";
             var ds = new DataSet();
             DataSource.QueryDataSet(strSQL, pl, ds);
-            var entity = new NSList<ReportOrderEntity>(ds.Tables[0]);
-            return entity.FirstOrDefault();
+            return new NSList<ReportOrderEntity>(ds.Tables[0]).FirstOrDefault();
 
         }
 
@@ -200,8 +197,7 @@ namespace ObteLix.O2O.Report.Dao
             ";
             var ds = new DataSet();
             DataSource.QueryDataSet(strSQL, pl, ds);
-            var entity = new NSList<ReportUserBalanceEntity>(ds.Tables[0]);
-            return entity.FirstOrDefault();
+            return new NSList<ReportUserBalanceEntity>(ds.Tables[0]).FirstOrDefault();
 
         }
 
@@ -221,8 +217,7 @@ namespace ObteLix.O2O.Report.Dao
             ";
             var ds = new DataSet();
             DataSource.QueryDataSet(strSQL, pl, ds);
-            var entity = new NSList<ReportUserPointEntity>(ds.Tables[0]);
-            return entity.FirstOrDefault();
+            return new NSList<ReportUserPointEntity>(ds.Tables[0]).FirstOrDefault();
 
         }
 
