@@ -22,7 +22,6 @@ namespace ObteLix.O2O.Report.Dao
         /// <returns>GetAllReport</returns>
         public ReportAllEntity GetAllReport()
         {
-            string select = string.Empty;
             ParameterList pl = new ParameterList();
 
             // Every column is a scalar subquery, so the result is always exactly one row. SUM over
@@ -57,7 +56,6 @@ namespace ObteLix.O2O.Report.Dao
         /// <returns>GetUserReport</returns>
         public ReportUserEntity GetUserReport()
         {
-            string select = string.Empty;
             ParameterList pl = new ParameterList();
 
             // A non-zero PrecinctID is what marks a member as checked. Both checked columns depend
@@ -121,7 +119,6 @@ namespace ObteLix.O2O.Report.Dao
         /// <returns>GetOrderReport</returns>
         public ReportOrderEntity GetOrderReport()
         {
-            string select = string.Empty;
             ParameterList pl = new ParameterList();
 
             // Each order adds 1 to exactly one status column, so the sums are counts per status 1
@@ -158,7 +155,6 @@ namespace ObteLix.O2O.Report.Dao
         /// <returns>GetOrderTopUserList</returns>
         public NSList<OwnerEntity> GetOrderTopUserList(ReportUserQuery query)
         {
-            string select = string.Empty;
             ParameterList pl = new ParameterList();
 
 
@@ -187,7 +183,6 @@ namespace ObteLix.O2O.Report.Dao
         /// <returns>GetBalanceReport</returns>
         public ReportUserBalanceEntity GetBalanceReport()
         {
-            string select = string.Empty;
             ParameterList pl = new ParameterList();
 
             string strSQL = @"
@@ -207,7 +202,6 @@ namespace ObteLix.O2O.Report.Dao
         /// <returns>GetPointReport</returns>
         public ReportUserPointEntity GetPointReport()
         {
-            string select = string.Empty;
             ParameterList pl = new ParameterList();
 
             string strSQL = @"
@@ -228,7 +222,6 @@ namespace ObteLix.O2O.Report.Dao
         /// <returns>GetTopBalanceUserList</returns>
         public NSList<OwnerEntity> GetTopBalanceUserList(ReportUserQuery query)
         {
-            string select = string.Empty;
             ParameterList pl = new ParameterList();
 
 
@@ -255,7 +248,6 @@ namespace ObteLix.O2O.Report.Dao
         /// <returns>GetTopPointUserList</returns>
         public NSList<OwnerEntity> GetTopPointUserList(ReportUserQuery query)
         {
-            string select = string.Empty;
             ParameterList pl = new ParameterList();
 
 
