@@ -31,8 +31,7 @@ VALUES (@Type,@Name,@OwnerID,@Message,@UserAgent)";
             // The user agent is limited to 50 characters by this parameter's size.
             parameterList.addParameter("@UserAgent", SqlDbType.NVarChar, 50, entity.UserAgent);
 
-            ReturnCode result = DataSource.Execute(querySql, parameterList);
-            return result;
+            return DataSource.Execute(querySql, parameterList);
         }
     }
 }

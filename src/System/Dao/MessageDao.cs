@@ -54,8 +54,7 @@ WHERE IsReceivePush = 1
                 paramList.addParameter("@WyServiceID", SqlDbType.VarChar, 0, msg.WyServiceID);
             }
 
-            ReturnCode returnCode = DataSource.Execute(querySql, paramList);
-            return returnCode;
+            return DataSource.Execute(querySql, paramList);
         }
 
         /// <summary>
