@@ -185,7 +185,6 @@ namespace ObteLix.O2O.Community.Dao
         /// <returns></returns>
         public NSList<TopicTypeEntity> GetTopicTypeList()
         {
-            string sqlFilter = string.Empty;
             ParameterList parameters = new ParameterList();
 
          
@@ -213,7 +212,6 @@ namespace ObteLix.O2O.Community.Dao
         /// <returns></returns>
         public NSList<Customer.Entity.OwnerEntity> GetTopicBlackList()
         {
-            string sqlFilter = string.Empty;
             ParameterList parameters = new ParameterList();
 
 
@@ -248,7 +246,7 @@ namespace ObteLix.O2O.Community.Dao
         {
             // New categories always get PrecinctID 0, which makes them shared by every precinct,
             // and OrderIndex 100.
-            string sqlFilter = @"
+            string sql = @"
         INSERT INTO [O2O_Community_Type]
            ([PrecinctID]
            ,[TypeDescription]
@@ -274,7 +272,7 @@ namespace ObteLix.O2O.Community.Dao
             parameters.addParameter("@Name", SqlDbType.NVarChar, 100, entity.Name);
             parameters.addParameter("@PicID", SqlDbType.BigInt, 8, entity.PicID);
             DataTable dt = new DataTable();
-            COSystemLib.Base.ReturnCode returnCode = COSystemLib.DataSource.Query(sqlFilter, parameters, dt);
+            COSystemLib.Base.ReturnCode returnCode = COSystemLib.DataSource.Query(sql, parameters, dt);
             // Code 100 is taken as success here, and the ID is only set when the statement returns
             // exactly one row.
             if (returnCode.Code == 100 && dt.Rows.Count == 1)
@@ -292,7 +290,7 @@ namespace ObteLix.O2O.Community.Dao
         /// <returns></returns>
         public COSystemLib.Base.ReturnCode AddBlackList(int OwnerID)
         {
-            string sqlFilter = @"
+            string sql = @"
         INSERT INTO [O2O_Community_BlackList]
            ([OwnerID]
            ,[CreateTime])
@@ -309,9 +307,7 @@ namespace ObteLix.O2O.Community.Dao
             parameters.addParameter("@OwnerID", SqlDbType.BigInt, 0, OwnerID);
           
             DataTable dt = new DataTable();
-            COSystemLib.Base.ReturnCode returnCode = COSystemLib.DataSource.Query(sqlFilter, parameters, dt);
-           
-            return returnCode;
+            return COSystemLib.DataSource.Query(sql, parameters, dt);
         }
 
         /// <summary>
@@ -741,8 +737,7 @@ namespace ObteLix.O2O.Community.Dao
                  where TopicID = @ID
             ";
 
-            COSystemLib.Base.ReturnCode rc = COSystemLib.DataSource.Execute(sql, parameters);
-            return rc;
+            return COSystemLib.DataSource.Execute(sql, parameters);
         }
 
         /// <summary>
@@ -761,8 +756,7 @@ namespace ObteLix.O2O.Community.Dao
                  where  ID = @ID
             ";
 
-            COSystemLib.Base.ReturnCode rc = COSystemLib.DataSource.Execute(sql, parameters);
-            return rc;
+            return COSystemLib.DataSource.Execute(sql, parameters);
         }
 
         /// <summary>
@@ -781,8 +775,7 @@ namespace ObteLix.O2O.Community.Dao
                  where  ID = @ID
             ";
 
-            COSystemLib.Base.ReturnCode rc = COSystemLib.DataSource.Execute(sql, parameters);
-            return rc;
+            return COSystemLib.DataSource.Execute(sql, parameters);
         }
 
         /// <summary>
@@ -803,8 +796,7 @@ namespace ObteLix.O2O.Community.Dao
                  where  OwnerID = @ID
             ";
 
-            COSystemLib.Base.ReturnCode rc = COSystemLib.DataSource.Execute(sql, parameters);
-            return rc;
+            return COSystemLib.DataSource.Execute(sql, parameters);
         }
 
         /// <summary>

@@ -22,7 +22,6 @@ namespace ObteLix.O2O.Report.Dao
         /// <returns>GetAllReport</returns>
         public ReportAllEntity GetAllReport()
         {
-            string select = string.Empty;
             ParameterList pl = new ParameterList();
 
             // Every column is a scalar subquery, so the result is always exactly one row. SUM over
@@ -47,8 +46,7 @@ namespace ObteLix.O2O.Report.Dao
             DataSource.QueryDataSet(strSQL, pl, ds);
             // FirstOrDefault is used although the query always yields one row, so callers get an
             // entity, not null, while the SQL keeps this shape.
-            var entity = new NSList<ReportAllEntity>(ds.Tables[0]);
-            return entity.FirstOrDefault();
+            return new NSList<ReportAllEntity>(ds.Tables[0]).FirstOrDefault();
 
         }
 
@@ -58,7 +56,6 @@ namespace ObteLix.O2O.Report.Dao
         /// <returns>GetUserReport</returns>
         public ReportUserEntity GetUserReport()
         {
-            string select = string.Empty;
             ParameterList pl = new ParameterList();
 
             // A non-zero PrecinctID is what marks a member as checked. Both checked columns depend
@@ -72,8 +69,7 @@ namespace ObteLix.O2O.Report.Dao
             ";
             var ds = new DataSet();
             DataSource.QueryDataSet(strSQL, pl, ds);
-            var entity = new NSList<ReportUserEntity>(ds.Tables[0]);
-            return entity.FirstOrDefault();
+            return new NSList<ReportUserEntity>(ds.Tables[0]).FirstOrDefault();
 
         }
 
@@ -123,7 +119,6 @@ namespace ObteLix.O2O.Report.Dao
         /// <returns>GetOrderReport</returns>
         public ReportOrderEntity GetOrderReport()
         {
-            string select = string.Empty;
             ParameterList pl = new ParameterList();
 
             // Each order adds 1 to exactly one status column, so the sums are counts per status 1
@@ -148,8 +143,7 @@ namespace ObteLix.O2O.Report.Dao
             ";
             var ds = new DataSet();
             DataSource.QueryDataSet(strSQL, pl, ds);
-            var entity = new NSList<ReportOrderEntity>(ds.Tables[0]);
-            return entity.FirstOrDefault();
+            return new NSList<ReportOrderEntity>(ds.Tables[0]).FirstOrDefault();
 
         }
 
@@ -161,7 +155,6 @@ namespace ObteLix.O2O.Report.Dao
         /// <returns>GetOrderTopUserList</returns>
         public NSList<OwnerEntity> GetOrderTopUserList(ReportUserQuery query)
         {
-            string select = string.Empty;
             ParameterList pl = new ParameterList();
 
 
@@ -190,7 +183,6 @@ namespace ObteLix.O2O.Report.Dao
         /// <returns>GetBalanceReport</returns>
         public ReportUserBalanceEntity GetBalanceReport()
         {
-            string select = string.Empty;
             ParameterList pl = new ParameterList();
 
             string strSQL = @"
@@ -200,8 +192,7 @@ namespace ObteLix.O2O.Report.Dao
             ";
             var ds = new DataSet();
             DataSource.QueryDataSet(strSQL, pl, ds);
-            var entity = new NSList<ReportUserBalanceEntity>(ds.Tables[0]);
-            return entity.FirstOrDefault();
+            return new NSList<ReportUserBalanceEntity>(ds.Tables[0]).FirstOrDefault();
 
         }
 
@@ -211,7 +202,6 @@ namespace ObteLix.O2O.Report.Dao
         /// <returns>GetPointReport</returns>
         public ReportUserPointEntity GetPointReport()
         {
-            string select = string.Empty;
             ParameterList pl = new ParameterList();
 
             string strSQL = @"
@@ -221,8 +211,7 @@ namespace ObteLix.O2O.Report.Dao
             ";
             var ds = new DataSet();
             DataSource.QueryDataSet(strSQL, pl, ds);
-            var entity = new NSList<ReportUserPointEntity>(ds.Tables[0]);
-            return entity.FirstOrDefault();
+            return new NSList<ReportUserPointEntity>(ds.Tables[0]).FirstOrDefault();
 
         }
 
@@ -233,7 +222,6 @@ namespace ObteLix.O2O.Report.Dao
         /// <returns>GetTopBalanceUserList</returns>
         public NSList<OwnerEntity> GetTopBalanceUserList(ReportUserQuery query)
         {
-            string select = string.Empty;
             ParameterList pl = new ParameterList();
 
 
@@ -260,7 +248,6 @@ namespace ObteLix.O2O.Report.Dao
         /// <returns>GetTopPointUserList</returns>
         public NSList<OwnerEntity> GetTopPointUserList(ReportUserQuery query)
         {
-            string select = string.Empty;
             ParameterList pl = new ParameterList();
 
 
