@@ -1515,7 +1515,6 @@ WHERE ID = @ID";
         /// <returns></returns>
         public NSList<OwnerBalanceRecordEntity> QueryBalanceRecordList(QueryCode8102 query)
         {
-            string whereSql = string.Empty;
             ParameterList pList = new ParameterList();
 
             pList.addParameter("@OwnerID", System.Data.SqlDbType.BigInt, 0, query.OwnerID);
@@ -1545,7 +1544,6 @@ WHERE ID = @ID";
         /// <returns></returns>
         public NSList<OwnerPointRecordEntity> QueryPointRecordList(QueryCode8108 query)
         {
-            string whereSql = string.Empty;
             ParameterList pList = new ParameterList();
 
             pList.addParameter("@OwnerID", System.Data.SqlDbType.BigInt, 0, query.OwnerID);
