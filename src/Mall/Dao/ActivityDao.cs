@@ -186,9 +186,7 @@ WHERE ID = @ID";
 
 
 
-            ReturnCode rc = DataSource.Execute(sqlText, pList);
-
-            return rc;
+            return DataSource.Execute(sqlText, pList);
         }
 
         public ReturnCode Add(ActivityEntity entity)
@@ -213,9 +211,7 @@ WHERE ID = @ID";
 
 
             DataTable dt = new DataTable();
-            ReturnCode rc = DataSource.Query(sqlText, pList, dt);
-
-            return rc;
+            return DataSource.Query(sqlText, pList, dt);
         }
 
         public ReturnCode Update(ActivityEntity entity)
@@ -250,9 +246,7 @@ UPDATE [O2O_Mall_Activity]
             // of the SQL.
             pList.addParameter("@PrecinctID", SqlDbType.NVarChar, 1024, entity.PrecinctID); 
 
-            ReturnCode rc = DataSource.Execute(sqlText, pList);
-
-            return rc;
+            return DataSource.Execute(sqlText, pList);
         }
     }
 }

@@ -165,8 +165,7 @@ SELECT COUNT(1) FROM O2O_Mall_Order a WHERE 1 = 1 {0}";
             ParameterList ps = new ParameterList();
             ps.addParameter("@OrderStatus", SqlDbType.TinyInt, 1, newStatus);
             ps.addParameter("@ID", SqlDbType.BigInt, 8, entity.ID);
-            ReturnCode ret = DataSource.Execute(sqlText, ps);
-            return ret;
+            return DataSource.Execute(sqlText, ps);
         }
 
         /// <summary>
@@ -229,8 +228,7 @@ WHERE a.ID = @OrderID";
             ParameterList ps = new ParameterList();
             ps.addParameter("@OrderID", SqlDbType.BigInt, 8, orderid);
 
-            ReturnCode ret = DataSource.Execute(sqlText, ps);
-            return ret;
+            return DataSource.Execute(sqlText, ps);
         }
 
 

@@ -77,8 +77,7 @@ WHERE ID = @ID";
             ps.addParameter("@Count", SqlDbType.Int, 4, entity.Count);
             ps.addParameter("@ID", SqlDbType.BigInt, 8, entity.ID);
 
-            var ret = DataSource.Execute(sqlText, ps);
-            return ret;
+            return DataSource.Execute(sqlText, ps);
         }
 
 

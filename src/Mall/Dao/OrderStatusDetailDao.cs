@@ -49,7 +49,7 @@ WHERE a.OrderID = @OrderID ORDER BY a.CreateDate DESC";
             ParameterList ps = new ParameterList();
             ps.addParameter("@OrderID", SqlDbType.BigInt, 8, orderid);
             var dt = new DataTable();
-            var ret = DataSource.Query(sqlText, ps, dt);
+            DataSource.Query(sqlText, ps, dt);
 
             return new NSList<OrderStatusDetailEntity>(dt);
         }

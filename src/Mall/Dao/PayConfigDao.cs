@@ -138,8 +138,7 @@ WHERE ID = @ID";
             ps.addParameter("@SellerEmail", SqlDbType.VarChar, 200, entity.SellerEmail);
             ps.addParameter("@ID", SqlDbType.Int, 4, entity.ID);
 
-            var ret = DataSource.Execute(sqlText, ps);
-            return ret;
+            return DataSource.Execute(sqlText, ps);
         }
 
 

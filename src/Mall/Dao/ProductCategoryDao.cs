@@ -85,8 +85,7 @@ WHERE ID = @ID";
             pl.addParameter("@UpdateTime", SqlDbType.DateTime, 0, entity.UpdateTime);
             pl.addParameter("@ID", SqlDbType.Int, 4, entity.ID);
             pl.addParameter("@PicID", SqlDbType.BigInt, 8, entity.PicID);
-            ReturnCode returnCode = DataSource.Execute(sql, pl);
-            return returnCode;
+            return DataSource.Execute(sql, pl);
         }
 
         /// <summary>
@@ -139,8 +138,7 @@ WITH t AS
 DELETE a FROM O2O_Mall_ProductCategory a JOIN t ON a.ID = t.ID";
             ParameterList pl = new ParameterList();
             pl.addParameter("@ID", SqlDbType.Int, 4, id);
-            ReturnCode returnCode = DataSource.Execute(sql, pl);
-            return returnCode;
+            return DataSource.Execute(sql, pl);
         }
 
 

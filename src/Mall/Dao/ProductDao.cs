@@ -165,8 +165,7 @@ ELSE
             pl.addParameter("@TypeID1", SqlDbType.Int, 4, RichTextType.商品);
             pl.addParameter("@Specifications", SqlDbType.NVarChar, 0, entity.Specifications);
             pl.addParameter("@TypeID2", SqlDbType.Int, 4, RichTextType.商品规格);
-            ReturnCode returnCode = DataSource.Execute(sql, pl);
-            return returnCode;
+            return DataSource.Execute(sql, pl);
         }
 
         /// <summary>
@@ -285,8 +284,7 @@ WHERE ID = @ID";
             ParameterList pl = new ParameterList();
             pl.addParameter("@UpdateUserID", SqlDbType.Int, 4, opUserID);
             pl.addParameter("@ID", SqlDbType.Int, 4, id);
-            ReturnCode returnCode = DataSource.Execute(sql, pl);
-            return returnCode;
+            return DataSource.Execute(sql, pl);
         }
 
         /// <summary>
@@ -303,8 +301,7 @@ WHERE ID IN (" + SafeIdList(ids) + ")";
             ParameterList pl = new ParameterList();
             pl.addParameter("@IsShelves", SqlDbType.Int, 4, status);
             pl.addParameter("@UpdateUserID", SqlDbType.Int, 4, opUserID);
-            ReturnCode returnCode = DataSource.Execute(sql, pl);
-            return returnCode;
+            return DataSource.Execute(sql, pl);
         }
 
         /// <summary>

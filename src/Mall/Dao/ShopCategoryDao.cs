@@ -115,8 +115,7 @@ WHERE ID = @ID";
 
             pars.addParameter("@ID", SqlDbType.Int, 4, entity.ID);
 
-            var rc = DataSource.Execute(sql, pars);
-            return rc;
+            return DataSource.Execute(sql, pars);
 
         }
         #endregion
@@ -181,8 +180,7 @@ WITH t AS
 DELETE a FROM O2O_Mall_ShopCategory a JOIN t ON a.ID = t.ID";
             var pars = new ParameterList();
             pars.addParameter("@ID", SqlDbType.Int, 4, id);
-            var rc = DataSource.Execute(sql, pars);
-            return rc;
+            return DataSource.Execute(sql, pars);
         }
 
         /// <summary>

@@ -98,8 +98,7 @@ WHERE ID = @ID";
             pars.addParameter("@UpdateTime", SqlDbType.DateTime, 0, entity.UpdateTime);
             pars.addParameter("@Abstract", SqlDbType.NVarChar, 200, entity.Abstract);
             pars.addParameter("@ID", SqlDbType.Int, 4, entity.ID);
-            var rc = DataSource.Execute(sql, pars);
-            return rc;
+            return DataSource.Execute(sql, pars);
 
         }
         #endregion

@@ -169,8 +169,7 @@ ELSE
             pl.addParameter("@Content", SqlDbType.NVarChar, 0, entity.DetailContent);
             pl.addParameter("@TypeID", SqlDbType.Int, 4, RichTextType.店铺);
 
-            var code = DataSource.Execute(sql, pl);
-            return code;
+            return DataSource.Execute(sql, pl);
         }
 
         /// <summary>
@@ -319,8 +318,7 @@ WHERE ID = @ID";
             ParameterList pl = new ParameterList();
             pl.addParameter("@UpdateUserID", SqlDbType.Int, 4, opUserID);
             pl.addParameter("@ID", SqlDbType.Int, 4, id);
-            var code = DataSource.Execute(sql, pl);
-            return code;
+            return DataSource.Execute(sql, pl);
         }
 
         /// <summary>
