@@ -32,9 +32,7 @@ WHERE ID = @ID";
 
             // Returns null when no row has this ID.
             NSList<ActivityEntity> entities = new NSList<ActivityEntity>(dt);
-            ActivityEntity entity = entities.FirstOrDefault();
-
-            return entity;
+            return entities.FirstOrDefault();
         }
 
         public NSList<ActivityEntity> GetList(ActivityQuery query)

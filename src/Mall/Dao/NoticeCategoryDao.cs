@@ -31,8 +31,7 @@ namespace ObteLix.O2O.Mall.Dao
             SELECT * FROM O2O_Property_NoticeCategory";
             var dt = new DataTable();
             DataSource.Query(sql, ps, dt);
-            NSList<NoticeCategoryEntity> entity = new NSList<NoticeCategoryEntity>(dt);
-            return entity;
+            return new NSList<NoticeCategoryEntity>(dt);
         }
 
            /// <summary>

@@ -94,8 +94,7 @@ WHERE ID = @ID";
             ps.addParameter("@OrderID", SqlDbType.BigInt, 8, orderid);
             var dt = new DataTable();
             DataSource.Query(sqlText, ps, dt);
-            NSList<OrderDetailEntity> entities = new NSList<OrderDetailEntity>(dt);
-            return entities;
+            return new NSList<OrderDetailEntity>(dt);
         }
     }
 }

@@ -25,8 +25,7 @@ namespace ObteLix.O2O.Mall.Dao
             SELECT * FROM O2O_System_PrecinctDesktopCategory";
             var dt = new DataTable();
             DataSource.Query(sql, ps, dt);
-            NSList<PrecinctDesktopCategoryEntity> entity = new NSList<PrecinctDesktopCategoryEntity>(dt);
-            return entity;
+            return new NSList<PrecinctDesktopCategoryEntity>(dt);
         }
 
         /// <summary>

@@ -30,8 +30,7 @@ WHERE a.ID = @ID";
             DataTable dt = new DataTable();
             DataSource.Query(sql, pl, dt);
             NSList<ProductCategoryEntity> list = new NSList<ProductCategoryEntity>(dt);
-            ProductCategoryEntity rst = list.FirstOrDefault();
-            return rst;
+            return list.FirstOrDefault();
         }
 
         /// <summary>
@@ -118,8 +117,7 @@ FROM O2O_Mall_ProductCategory a WHERE  1 = 1 {0}";
             sql = string.Format(sql, strWhere, query.Pager.OrderBy);
             DataTable dt = new DataTable();
             DataSource.Query(sql, pl, dt);
-            NSList<ProductCategoryEntity> rst = new NSList<ProductCategoryEntity>(dt);
-            return rst;
+            return new NSList<ProductCategoryEntity>(dt);
         }
 
         /// <summary>

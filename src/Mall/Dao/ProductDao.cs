@@ -39,8 +39,7 @@ WHERE a.ID = @ID";
             DataTable dt = new DataTable();
             DataSource.Query(sql, pl, dt);
             NSList<ProductEntity> list = new NSList<ProductEntity>(dt);
-            ProductEntity rst = list.FirstOrDefault();
-            return rst;
+            return list.FirstOrDefault();
         }
 
         /// <summary>
@@ -264,10 +263,9 @@ WHERE d.IsSubmitCheck = @IsSubmitCheck {0}";
             sql = string.Format(sql, strWhere, SafeOrderBy(query.Pager.OrderBy), query.Pager.Begin, query.Pager.End);
             DataSet ds = new DataSet();
             DataSource.QueryDataSet(sql, pl, ds);
-            NSList<ProductEntity> rst = new NSList<ProductEntity>(ds.Tables[0]) {
+            return new NSList<ProductEntity>(ds.Tables[0]) {
                 RecodeCount = ds.Tables[1].Rows[0][0].CNullToInt()
             };
-            return rst;
         }
 
         /// <summary>

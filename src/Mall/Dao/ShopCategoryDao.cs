@@ -42,8 +42,7 @@ WHERE a.ID = @ID";
             DataSource.Query(sql, pars, dt);
             var list = new NSList<ShopCategoryEntity>(dt);
             // Yields null when no row has this ID.
-            var entity = list.FirstOrDefault();
-            return entity;
+            return list.FirstOrDefault();
         }
 
         #endregion
@@ -156,9 +155,7 @@ FROM O2O_Mall_ShopCategory a WHERE  1 = 1 {0}";
 
             DataTable dt = new DataTable();
             DataSource.Query(sql, pars, dt);
-            NSList<ShopCategoryEntity> list = new NSList<ShopCategoryEntity>(dt);
-
-            return list;
+            return new NSList<ShopCategoryEntity>(dt);
         }
 
         /// <summary>

@@ -33,8 +33,7 @@ namespace ObteLix.O2O.Mall.Dao
             var dt = new DataTable();
             DataSource.Query(sql, pars, dt);
             var list = new NSList<ShopCustomCagtegoryEntity>(dt);
-            var entity = list.FirstOrDefault();
-            return entity;
+            return list.FirstOrDefault();
         }
 
         #endregion

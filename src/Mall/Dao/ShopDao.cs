@@ -40,8 +40,7 @@ WHERE a.ID = @ShopID";
             DataSource.Query(sql, pl, dt);
 
             var list = new NSList<ShopEntity>(dt);
-            var entity = list.FirstOrDefault();
-            return entity;
+            return list.FirstOrDefault();
         }
 
         /// <summary>
