@@ -6,7 +6,6 @@ using COSystemLib.Base;
 using ObteLix.O2O.Mall.Entity;
 namespace ObteLix.O2O.Mall.Dao
 {
-    using System = global::System;
     /// <summary>
     /// 订单详情信息- 更新相关
     /// </summary>
@@ -48,7 +47,7 @@ SELECT @@IDENTITY";
             ps.addParameter("@CreateDate", SqlDbType.DateTime, 0, entity.CreateDate);
             ps.addParameter("@IsCanceled", SqlDbType.TinyInt, 1, entity.IsCanceled);
 
-            var dt = new System.Data.DataTable();
+            var dt = new DataTable();
             var ret = DataSource.Query(sqlText, ps, dt);
             // The ID is set only on code 100 with exactly one row returned; otherwise the entity
             // keeps its old ID.
