@@ -16,8 +16,7 @@ namespace ObteLix.O2O.Mall.Service
 
         public ActivityEntity Get(long id)
         {
-            ActivityEntity result = dao.GetEntity(id);
-            return result;
+            return dao.GetEntity(id);
         }
         /// <summary>
         /// 取消

@@ -25,9 +25,7 @@ namespace ObteLix.O2O.Mall.Service
             // Any CreateDate the caller has set is overwritten with the current server time.
             entity.CreateDate = DateTime.Now;
 
-            ReturnCode rcode = dao.Add(entity);
-
-            return rcode;
+            return dao.Add(entity);
         }
         #endregion 保存
 
