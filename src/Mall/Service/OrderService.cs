@@ -77,9 +77,7 @@ namespace ObteLix.O2O.Mall.Service
 
             // The current status and pay mode come from the freshly loaded order, not from the
             // caller, so the transition table in CanChange is checked against stored data.
-            bool isChange = CanChange(order, newStatus);
-
-            if (!isChange)
+            if (!CanChange(order, newStatus))
             {
                 return new ReturnCode() { Summary = string.Format("订单状态无法从{0}改为{1}！", order.OrderStatusName, newStatus.ToString()) };
             }
@@ -155,9 +153,7 @@ namespace ObteLix.O2O.Mall.Service
                 return new ReturnCode() { Summary = "该订单无效！" };
             }
 
-            bool isChange = CanChange(order, newStatus);
-
-            if (!isChange)
+            if (!CanChange(order, newStatus))
             {
                 return new ReturnCode() { Summary = string.Format("订单状态无法从{0}改为{1}！", order.OrderStatusName, newStatus.ToString()) };
             }

@@ -66,9 +66,7 @@ namespace ObteLix.O2O.Mall.Service
         {
             // Deletion is refused while the category, or one of its subcategories according to the
             // message, still holds products.
-            bool b = dao.ExistsProduct(id);
-
-            if (b)
+            if (dao.ExistsProduct(id))
             {
                 return new ReturnCode() { Summary = "该分类或子类下已经存在商品！" };
             }

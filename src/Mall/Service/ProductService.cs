@@ -62,9 +62,7 @@ namespace ObteLix.O2O.Mall.Service
         /// <returns></returns>
         public ReturnCode Cancel(int id, Int64 userid)
         {
-            bool b = dao.ExistsOrder(id);
-
-            if (b)
+            if (dao.ExistsOrder(id))
             {
                 return new ReturnCode() { Summary = "已有订单含该商品！" };
             }

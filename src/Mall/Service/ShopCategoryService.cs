@@ -66,9 +66,7 @@ namespace ObteLix.O2O.Mall.Service
         {
             // Deletion is blocked while any shop uses this category or, by the message, one of its
             // subcategories.
-            bool b = dao.ExistsShop(id);
-
-            if (b)
+            if (dao.ExistsShop(id))
             {
                 return new ReturnCode() { Summary = "该分类或子类下已经存在店铺！" };
             }

@@ -65,9 +65,7 @@ namespace ObteLix.O2O.Mall.Service
         {
             // Deletion is refused while any product is assigned to this custom category; unlike
             // the shared categories, subcategories are not mentioned.
-            bool b = dao.ExistsProdcut(id);
-
-            if (b)
+            if (dao.ExistsProdcut(id))
             {
                 return new ReturnCode() { Summary = "该自定义分类下已经存在商品!" };
             }

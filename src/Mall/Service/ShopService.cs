@@ -127,9 +127,7 @@ namespace ObteLix.O2O.Mall.Service
         public ReturnCode Cancel(int id)
         {
             // A shop that has any order cannot be cancelled.
-            bool b = dao.ExistsOrder(id);
-
-            if (b)
+            if (dao.ExistsOrder(id))
             {
                 return new ReturnCode() { Summary = "该店铺下存在订单！" };
             }
