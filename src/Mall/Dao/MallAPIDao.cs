@@ -359,15 +359,15 @@ namespace ObteLix.O2O.Mall.Dao
             _Param.addParameter("@PrecinctID", SqlDbType.Int, 0, queryEntity.PrecinctID);        
 
             string sql = "select * from O2O_Mall_HotSearch ";
-            DataTable productList = new DataTable();
-            ReturnCode re = DataSource.Query(sql,_Param,productList);
+            DataTable hotSearchList = new DataTable();
+            ReturnCode re = DataSource.Query(sql,_Param,hotSearchList);
             if (re.Code < 0)
             {
                 string msg = string.Empty;
-                if (productList != null && productList.Rows.Count > 0) msg = PublicFuction.CNullToStr(productList.Rows[0][0]);
+                if (hotSearchList != null && hotSearchList.Rows.Count > 0) msg = PublicFuction.CNullToStr(hotSearchList.Rows[0][0]);
                 throw new Exception(msg);
             }
-            return productList;
+            return hotSearchList;
         }
         /// <summary>
         /// 积分商品
@@ -905,16 +905,16 @@ SELECT a.*,Count(b.ID) AS Count FROM  @status a LEFT JOIN dbo.O2O_Mall_Order b
     AND OwnerID = @OwnerID
 GROUP BY a.Status,a.StatusName,a.OrderID
 ORDER BY a.OrderID";
-            DataTable orderList = new DataTable();
-            ReturnCode re = DataSource.Query(sql, _Param, orderList);
+            DataTable statusCounts = new DataTable();
+            ReturnCode re = DataSource.Query(sql, _Param, statusCounts);
             if (re.Code < 0)
             {
                 string msg = string.Empty;
-                if (orderList != null && orderList.Rows.Count > 0)
-                    msg = PublicFuction.CNullToStr(orderList.Rows[0][0]);
+                if (statusCounts != null && statusCounts.Rows.Count > 0)
+                    msg = PublicFuction.CNullToStr(statusCounts.Rows[0][0]);
                 throw new Exception(msg);
             }
-            return orderList;
+            return statusCounts;
         }
 
         public string queryOrderShopPhone(string trade_no)
@@ -925,16 +925,16 @@ ORDER BY a.OrderID";
             string sql = @"select top 1 ContactPhone from O2O_Mall_Shop
 left join O2O_Mall_Order on O2O_Mall_Shop.ID = O2O_Mall_Order.ShopID 
 where O2O_Mall_Order.OrderNo = @trade_no";
-            DataTable orderList = new DataTable();
-            ReturnCode re = DataSource.Query(sql, _Param, orderList);
+            DataTable shopPhone = new DataTable();
+            ReturnCode re = DataSource.Query(sql, _Param, shopPhone);
             if (re.Code < 0)
             {
                 string msg = string.Empty;
-                if (orderList != null && orderList.Rows.Count > 0)
-                    msg = PublicFuction.CNullToStr(orderList.Rows[0][0]);
+                if (shopPhone != null && shopPhone.Rows.Count > 0)
+                    msg = PublicFuction.CNullToStr(shopPhone.Rows[0][0]);
                 throw new Exception(msg);
             }
-            return PublicFuction.CNullToStr(orderList.Rows[0][0]);
+            return PublicFuction.CNullToStr(shopPhone.Rows[0][0]);
         }
         /// <summary>
         /// 获取活动详情
