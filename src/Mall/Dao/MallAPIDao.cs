@@ -15,6 +15,7 @@ using System.Web;
 using System.Security.Cryptography;
 using Newtonsoft.Json.Converters;
 using PanGu;
+using ObteLix.O2O.System.Common.Enum;
 
 
 namespace ObteLix.O2O.Mall.Dao
@@ -122,7 +123,7 @@ namespace ObteLix.O2O.Mall.Dao
             }
 
             //如果评价类型是商品时、更新IsCommented字段
-            if (queryEntity.TypeID == 4)
+            if (queryEntity.TypeID == (int)CommentType.商品)
             {
                 ParameterList _Param_Comment = new ParameterList();
                 _Param_Comment.addParameter("@ProductID", SqlDbType.BigInt, 0, queryEntity.TargetID);
