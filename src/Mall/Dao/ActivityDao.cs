@@ -32,9 +32,7 @@ WHERE ID = @ID";
 
             // Returns null when no row has this ID.
             NSList<ActivityEntity> entities = new NSList<ActivityEntity>(dt);
-            ActivityEntity entity = entities.FirstOrDefault();
-
-            return entity;
+            return entities.FirstOrDefault();
         }
 
         public NSList<ActivityEntity> GetList(ActivityQuery query)
@@ -186,9 +184,7 @@ WHERE ID = @ID";
 
 
 
-            ReturnCode rc = DataSource.Execute(sqlText, pList);
-
-            return rc;
+            return DataSource.Execute(sqlText, pList);
         }
 
         public ReturnCode Add(ActivityEntity entity)
@@ -213,9 +209,7 @@ WHERE ID = @ID";
 
 
             DataTable dt = new DataTable();
-            ReturnCode rc = DataSource.Query(sqlText, pList, dt);
-
-            return rc;
+            return DataSource.Query(sqlText, pList, dt);
         }
 
         public ReturnCode Update(ActivityEntity entity)
@@ -250,9 +244,7 @@ UPDATE [O2O_Mall_Activity]
             // of the SQL.
             pList.addParameter("@PrecinctID", SqlDbType.NVarChar, 1024, entity.PrecinctID); 
 
-            ReturnCode rc = DataSource.Execute(sqlText, pList);
-
-            return rc;
+            return DataSource.Execute(sqlText, pList);
         }
     }
 }

@@ -30,8 +30,7 @@ WHERE a.ID = @ID";
             DataTable dt = new DataTable();
             DataSource.Query(sql, pl, dt);
             NSList<ProductCategoryEntity> list = new NSList<ProductCategoryEntity>(dt);
-            ProductCategoryEntity rst = list.FirstOrDefault();
-            return rst;
+            return list.FirstOrDefault();
         }
 
         /// <summary>
@@ -85,8 +84,7 @@ WHERE ID = @ID";
             pl.addParameter("@UpdateTime", SqlDbType.DateTime, 0, entity.UpdateTime);
             pl.addParameter("@ID", SqlDbType.Int, 4, entity.ID);
             pl.addParameter("@PicID", SqlDbType.BigInt, 8, entity.PicID);
-            ReturnCode returnCode = DataSource.Execute(sql, pl);
-            return returnCode;
+            return DataSource.Execute(sql, pl);
         }
 
         /// <summary>
@@ -119,8 +117,7 @@ FROM O2O_Mall_ProductCategory a WHERE  1 = 1 {0}";
             sql = string.Format(sql, strWhere, query.Pager.OrderBy);
             DataTable dt = new DataTable();
             DataSource.Query(sql, pl, dt);
-            NSList<ProductCategoryEntity> rst = new NSList<ProductCategoryEntity>(dt);
-            return rst;
+            return new NSList<ProductCategoryEntity>(dt);
         }
 
         /// <summary>
@@ -139,8 +136,7 @@ WITH t AS
 DELETE a FROM O2O_Mall_ProductCategory a JOIN t ON a.ID = t.ID";
             ParameterList pl = new ParameterList();
             pl.addParameter("@ID", SqlDbType.Int, 4, id);
-            ReturnCode returnCode = DataSource.Execute(sql, pl);
-            return returnCode;
+            return DataSource.Execute(sql, pl);
         }
 
 

@@ -39,8 +39,7 @@ WHERE a.ID = @ID";
             DataTable dt = new DataTable();
             DataSource.Query(sql, pl, dt);
             NSList<ProductEntity> list = new NSList<ProductEntity>(dt);
-            ProductEntity rst = list.FirstOrDefault();
-            return rst;
+            return list.FirstOrDefault();
         }
 
         /// <summary>
@@ -165,8 +164,7 @@ ELSE
             pl.addParameter("@TypeID1", SqlDbType.Int, 4, RichTextType.商品);
             pl.addParameter("@Specifications", SqlDbType.NVarChar, 0, entity.Specifications);
             pl.addParameter("@TypeID2", SqlDbType.Int, 4, RichTextType.商品规格);
-            ReturnCode returnCode = DataSource.Execute(sql, pl);
-            return returnCode;
+            return DataSource.Execute(sql, pl);
         }
 
         /// <summary>
@@ -265,10 +263,9 @@ WHERE d.IsSubmitCheck = @IsSubmitCheck {0}";
             sql = string.Format(sql, strWhere, SafeOrderBy(query.Pager.OrderBy), query.Pager.Begin, query.Pager.End);
             DataSet ds = new DataSet();
             DataSource.QueryDataSet(sql, pl, ds);
-            NSList<ProductEntity> rst = new NSList<ProductEntity>(ds.Tables[0]) {
+            return new NSList<ProductEntity>(ds.Tables[0]) {
                 RecodeCount = ds.Tables[1].Rows[0][0].CNullToInt()
             };
-            return rst;
         }
 
         /// <summary>
@@ -285,8 +282,7 @@ WHERE ID = @ID";
             ParameterList pl = new ParameterList();
             pl.addParameter("@UpdateUserID", SqlDbType.Int, 4, opUserID);
             pl.addParameter("@ID", SqlDbType.Int, 4, id);
-            ReturnCode returnCode = DataSource.Execute(sql, pl);
-            return returnCode;
+            return DataSource.Execute(sql, pl);
         }
 
         /// <summary>
@@ -303,8 +299,7 @@ WHERE ID IN (" + SafeIdList(ids) + ")";
             ParameterList pl = new ParameterList();
             pl.addParameter("@IsShelves", SqlDbType.Int, 4, status);
             pl.addParameter("@UpdateUserID", SqlDbType.Int, 4, opUserID);
-            ReturnCode returnCode = DataSource.Execute(sql, pl);
-            return returnCode;
+            return DataSource.Execute(sql, pl);
         }
 
         /// <summary>

@@ -42,8 +42,7 @@ WHERE a.ID = @ID";
             DataSource.Query(sql, pars, dt);
             var list = new NSList<ShopCategoryEntity>(dt);
             // Yields null when no row has this ID.
-            var entity = list.FirstOrDefault();
-            return entity;
+            return list.FirstOrDefault();
         }
 
         #endregion
@@ -115,8 +114,7 @@ WHERE ID = @ID";
 
             pars.addParameter("@ID", SqlDbType.Int, 4, entity.ID);
 
-            var rc = DataSource.Execute(sql, pars);
-            return rc;
+            return DataSource.Execute(sql, pars);
 
         }
         #endregion
@@ -157,9 +155,7 @@ FROM O2O_Mall_ShopCategory a WHERE  1 = 1 {0}";
 
             DataTable dt = new DataTable();
             DataSource.Query(sql, pars, dt);
-            NSList<ShopCategoryEntity> list = new NSList<ShopCategoryEntity>(dt);
-
-            return list;
+            return new NSList<ShopCategoryEntity>(dt);
         }
 
         /// <summary>
@@ -181,8 +177,7 @@ WITH t AS
 DELETE a FROM O2O_Mall_ShopCategory a JOIN t ON a.ID = t.ID";
             var pars = new ParameterList();
             pars.addParameter("@ID", SqlDbType.Int, 4, id);
-            var rc = DataSource.Execute(sql, pars);
-            return rc;
+            return DataSource.Execute(sql, pars);
         }
 
         /// <summary>

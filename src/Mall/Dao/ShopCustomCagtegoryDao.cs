@@ -33,8 +33,7 @@ namespace ObteLix.O2O.Mall.Dao
             var dt = new DataTable();
             DataSource.Query(sql, pars, dt);
             var list = new NSList<ShopCustomCagtegoryEntity>(dt);
-            var entity = list.FirstOrDefault();
-            return entity;
+            return list.FirstOrDefault();
         }
 
         #endregion
@@ -98,8 +97,7 @@ WHERE ID = @ID";
             pars.addParameter("@UpdateTime", SqlDbType.DateTime, 0, entity.UpdateTime);
             pars.addParameter("@Abstract", SqlDbType.NVarChar, 200, entity.Abstract);
             pars.addParameter("@ID", SqlDbType.Int, 4, entity.ID);
-            var rc = DataSource.Execute(sql, pars);
-            return rc;
+            return DataSource.Execute(sql, pars);
 
         }
         #endregion

@@ -40,8 +40,7 @@ WHERE a.ID = @ShopID";
             DataSource.Query(sql, pl, dt);
 
             var list = new NSList<ShopEntity>(dt);
-            var entity = list.FirstOrDefault();
-            return entity;
+            return list.FirstOrDefault();
         }
 
         /// <summary>
@@ -169,8 +168,7 @@ ELSE
             pl.addParameter("@Content", SqlDbType.NVarChar, 0, entity.DetailContent);
             pl.addParameter("@TypeID", SqlDbType.Int, 4, RichTextType.店铺);
 
-            var code = DataSource.Execute(sql, pl);
-            return code;
+            return DataSource.Execute(sql, pl);
         }
 
         /// <summary>
@@ -319,8 +317,7 @@ WHERE ID = @ID";
             ParameterList pl = new ParameterList();
             pl.addParameter("@UpdateUserID", SqlDbType.Int, 4, opUserID);
             pl.addParameter("@ID", SqlDbType.Int, 4, id);
-            var code = DataSource.Execute(sql, pl);
-            return code;
+            return DataSource.Execute(sql, pl);
         }
 
         /// <summary>
